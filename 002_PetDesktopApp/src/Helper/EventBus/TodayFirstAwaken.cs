@@ -1,0 +1,12 @@
+using Prism.Events;
+
+namespace PetDesktopApp.Helper.EventBus
+{
+    /// <summary>
+    /// 相应今日首次唤醒
+    /// </summary>
+    public class TodayFirstAwaken : PubSubEvent
+    {
+
+    }
+}

@@ -1,0 +1,20 @@
+using PetDesktopApp.Helper.Log;
+using PetDesktopApp.Views;
+using Prism.Mvvm;
+using System.Windows;
+
+namespace PetDesktopApp.ViewModels
+{
+    /// <summary>
+    /// Carries a window and the text that SeccusePopupViewModel shows as PopupText.
+    /// </summary>
+    public class PopupType
+    {
+        private Window wd;
+        private string poupwindow;
+
+        public Window window { get => wd; set => wd = value; }
+
+        public string PopupContentType { get => poupwindow; set => poupwindow = value; }
+    }
+}

@@ -1,0 +1,32 @@
+using PetDesktopApp.Control;
+using PetDesktopApp.Helper.Log;
+using PetDesktopApp.ViewModels.Login;
+using Prism.Ioc;
+using Prism.Regions;
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+
+namespace PetDesktopApp.Views.Login
+{
+    public partial class JpUsernameLogin : UserControl
+    {
+        public JpUsernameLogin()
+        {
+            InitializeComponent();
+    
+        }
+        private void CheckBox_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
+            e.Handled = true;
+        }
+
+        private void PasswordBoxLoaded(object sender, RoutedEventArgs e)
+        {
+            (this.DataContext as LoginViewModel).OnPasswordBoxLoadedCmd.Execute(sender as PasswordBox);
+        }
+    }
+}

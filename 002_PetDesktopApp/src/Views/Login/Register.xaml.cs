@@ -1,0 +1,38 @@
+using PetDesktopApp.Assets.LanguageSourse;
+using PetDesktopApp.Control;
+using PetDesktopApp.Helper;
+using PetDesktopApp.Messages;
+using PetDesktopApp.Models;
+using PetDesktopApp.ViewModels.Login;
+using PetDesktopApp.Views.Windows;
+using System;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using Wpf.Ui.Controls;
+
+namespace PetDesktopApp.Views.Login
+{
+    /// <summary>
+    /// Register.xaml 的交互逻辑
+    /// </summary>
+    public partial class Register : DialogWindow
+    {
+        public Register()
+        {
+            InitializeComponent();
+        }
+
+        private void CheckBox_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            // 打开用户协议的逻辑
+            ProcessStartInfo startInfo = new ProcessStartInfo(e.Uri.AbsoluteUri)
+            {
+                UseShellExecute = true // 这确保URL在默认浏览器中打开
+            };
+            Process.Start(startInfo);
+            e.Handled = true; // 设置为true以防止事件在父级中继续传播
+        }
+    }
+}
