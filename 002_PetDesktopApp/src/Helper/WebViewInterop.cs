@@ -38,7 +38,6 @@ using PetDesktopApp.ViewModels.VirtualCharactorStore;
 using Prism.Events;
 using System.Text.Json;
 using PetDesktopApp.Helper.Extend;
-using Steamworks;
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Helper.Chat;
 using PetDesktopApp.ViewModels.Activity;

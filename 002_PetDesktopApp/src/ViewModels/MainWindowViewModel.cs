@@ -1,4 +1,3 @@
-using Facepunch.Steamworks;
 using Newtonsoft.Json.Linq;
 using Polly;
 using Polly.Retry;
@@ -92,7 +91,6 @@ using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 using PetDesktopApp.Domain.Business.ConversionBack;
 using PetDesktopApp.Domain.Business.BackgroundWorkManage;
-using Prism.Unity;
 
 namespace PetDesktopApp.ViewModels
 {

@@ -1,6 +1,5 @@
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Views;
-using Prism.Mvvm;
 using System.Windows;
 
 namespace PetDesktopApp.ViewModels

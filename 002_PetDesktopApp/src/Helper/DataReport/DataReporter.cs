@@ -3,7 +3,6 @@ using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using Prism.Events;
 using Prism.Ioc;
-using SensorsData.Analytics;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

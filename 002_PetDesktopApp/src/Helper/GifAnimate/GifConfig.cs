@@ -1,4 +1,3 @@
-using GifAnimation;
 using PetClient.Helper;
 
 namespace PetDesktopApp.Helper.GifAnimate

@@ -1,4 +1,3 @@
-using Aliyun.OSS;
 using PetDesktopApp.Helper.Status.Behavior;
 using PetDesktopApp.Web;
 using System;

@@ -1,5 +1,4 @@
 using CefSharp;
-using CefSharp.DevTools;
 using CefSharp.Handler;
 using CefSharp.Wpf;
 using CefSharp.Wpf.Experimental;

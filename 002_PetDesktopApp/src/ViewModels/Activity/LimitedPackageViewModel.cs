@@ -19,7 +19,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Mvvm;
-using Prism.Unity.Ioc;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

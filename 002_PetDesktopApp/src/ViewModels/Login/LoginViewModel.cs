@@ -4,7 +4,6 @@ using Polly;
 using Polly.Retry;
 using Prism.Commands;
 using Prism.Events;
-using Prism.Ioc;
 using Prism.Regions;
 using PetClient.Helper;
 using PetDesktopApp.Assets.LanguageSourse;

@@ -1,5 +1,4 @@
 using FluentValidation;
-using Prism.Unity;
 using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -13,7 +12,6 @@ using PetService.Http;
 using PetService.Http.Login;
 using Prism.Commands;
 using Prism.Ioc;
-using Prism.Services.Dialogs;
 using PetDesktopApp.Helper.Win;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,6 @@
 using System.Windows.Input;
 
 using Prism.Commands;
-using Prism.Ioc;
-using Prism.Mvvm;
 using PetService.Http.Setting;
 using PetService.Http;
 using PetDesktopApp.Helper;
@@ -10,7 +8,6 @@ using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Control;
-using Prism.Events;
 using FluentValidation;
 
 using System.Windows.Controls;

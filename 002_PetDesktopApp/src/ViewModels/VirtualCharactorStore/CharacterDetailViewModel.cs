@@ -38,7 +38,6 @@ using Microsoft.Web.WebView2.Wpf;
 using System.Windows.Controls;
 using Control = System.Windows.Controls.Control;
 using MessageBox = PetDesktopApp.Dialog.MessageBox;
-using Prism.Unity;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using PetService.Http;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using PetService.Http.Character;
 using PetDesktopApp.Assets.LanguageSourse;
 using System.Security.Cryptography;
-using Prism.Commands;
 
 namespace PetDesktopApp.ViewModels.VirtualCharactorStore
 {

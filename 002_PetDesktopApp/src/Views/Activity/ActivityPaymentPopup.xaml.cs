@@ -8,8 +8,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
 using System.Web;
-using Wpf.Ui.Appearance;
-using Wpf.Ui.Controls;
 using PetDesktopApp.Helper.Volc.data;
 using System.Collections.Specialized;
 using System;

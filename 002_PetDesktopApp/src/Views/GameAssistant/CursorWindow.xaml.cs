@@ -14,7 +14,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
-using XiaoCao;
 using static PetDesktopApp.Helper.WindowTopMostHelper;
 
 namespace PetDesktopApp.Views.GameAssistant

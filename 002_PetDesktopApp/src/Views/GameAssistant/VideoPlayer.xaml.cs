@@ -17,7 +17,6 @@ using PetDesktopApp.Helper.Chat.VolcMessageResponse;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
-using Prism.Unity;
 using PetDesktopApp.ViewModels.Set;
 using System.Windows.Resources;
 using System.IO;

@@ -1,7 +1,6 @@
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.ViewModels.Login;
-using Prism.Ioc;
 using Prism.Regions;
 using System;
 using System.Diagnostics;

@@ -10,7 +10,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using Wpf.Ui.Controls;
 
 namespace PetDesktopApp.Views.Login
 {

@@ -3,8 +3,6 @@ using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.ViewModels.Login;
-using Prism.Ioc;
-using Prism.Regions;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using FluentValidation.Results;
 using Newtonsoft.Json.Linq;
-using Prism.Events;
 using Prism.Ioc;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;

@@ -18,7 +18,6 @@ using PetSystem.FAQ;
 using System.Threading.Tasks;
 using static PetService.Http.Login.User;
 using PetService.Http.Activity;
-using Prism.Unity;
 using System.Diagnostics;
 using PetDesktopApp.Web;
 using PetDesktopApp.Domain.Model;
@@ -26,7 +25,6 @@ using PetDesktopApp.Models.IMModel;
 using PetDesktopApp.Helper.Socket;
 using System.Windows.Threading;
 using PetDesktopApp.ViewModels;
-using Wpf.Ui.Appearance;
 using System.Collections.Generic;
 
 namespace PetDesktopApp.Views.Set

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using WpfAnimatedGif;
 
 namespace PetDesktopApp.Views.Upgrade;
 

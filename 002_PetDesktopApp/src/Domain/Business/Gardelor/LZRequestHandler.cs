@@ -24,7 +24,6 @@ using PetService.Http.Login;
 using PetService.Http.Setting;
 using Prism.Events;
 using Prism.Ioc;
-using SensorsData.Analytics;
 using Sentry;
 using Sentry.Extensibility;
 using System;
