@@ -1,5 +1,6 @@
 using PetDesktopApp.Domain.Business.CommandLineParse;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Login;
 using PetDesktopApp.Helper.UIThreadHangChecker;

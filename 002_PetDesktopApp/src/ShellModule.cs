@@ -1,5 +1,5 @@
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using PetDesktopApp.Helper;
 using PetDesktopApp.ViewModels.Activity;
 using PetDesktopApp.ViewModels.CharactorStore;

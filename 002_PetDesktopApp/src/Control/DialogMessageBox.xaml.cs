@@ -21,7 +21,7 @@ namespace PetDesktopApp.Control
                     window.Owner = App.Current.MainWindow;
                 window.Width = width;
 
-                if (string.IsNullOrEmpty(caption)) caption = Language.Prompt_information;
+                if (string.IsNullOrEmpty(caption)) caption = Assets.LanguageSourse.Language.Prompt_information;
                 else
                 {
                     window.TitleText.Text = caption;
@@ -31,26 +31,26 @@ namespace PetDesktopApp.Control
                 switch (button)
                 {
                     case MessageBoxButton.OK:
-                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.are_you_sure : okContent;
+                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.are_you_sure : okContent;
                         window.btnConfirm.Visibility = Visibility.Visible;
                         window.btnCancel.Visibility = Visibility.Collapsed;
                         break;
                     case MessageBoxButton.OKCancel:
-                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.are_you_sure : okContent;
+                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.are_you_sure : okContent;
                         window.btnConfirm.Visibility = Visibility.Visible;
-                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.cancel : cancelContent;
+                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.cancel : cancelContent;
                         window.btnCancel.Visibility = Visibility.Visible;
                         break;
                     case MessageBoxButton.YesNoCancel:
-                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.Yes : okContent;
+                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.Yes : okContent;
                         window.btnConfirm.Visibility = Visibility.Visible;
-                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.No : cancelContent;
+                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.No : cancelContent;
                         window.btnCancel.Visibility = Visibility.Visible;
                         break;
                     case MessageBoxButton.YesNo:
-                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.Yes : okContent;
+                        window.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.Yes : okContent;
                         window.btnConfirm.Visibility = Visibility.Visible;
-                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.No : cancelContent;
+                        window.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.No : cancelContent;
                         window.btnCancel.Visibility = Visibility.Visible;
                         break;
                     default:

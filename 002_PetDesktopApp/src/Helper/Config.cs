@@ -99,6 +99,9 @@ namespace PetDesktopApp.Helper
             sydavik,
             Welvolin,
             dalravia,
+            DD,
+            LZLITE,
+            rog,
         }
     }
 }

@@ -174,7 +174,7 @@ namespace PetDesktopApp.Helper
         {
             try
             {
-                Config config = ContainerLocator.Container?.Resolve<SetViewModel>().SysConfig;
+                var config = ContainerLocator.Container?.Resolve<SetViewModel>().SysConfig;
                 var configType = config.GetType();
                 var property = configType.GetProperty(key);
                 if (property != null && property.CanWrite)

@@ -16,11 +16,12 @@ using PetDesktopApp.Domain.Business.WelfareCenter.Share;
 using PetDesktopApp.Domain.Business.Sydavik;
 using PetDesktopApp.Domain.Business.Sydavik.Model;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using PetDesktopApp.Domain.Model.Entity;
 using PetDesktopApp.Domain.Model.PersonalCenter;
 using PetDesktopApp.Domain.Model.PersonalCenter.UsageHistory;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.AppWatcher;
 using PetDesktopApp.Helper.Audio;
 using PetDesktopApp.Helper.Chat;
@@ -44,18 +45,11 @@ using PetDesktopApp.ViewModels.VirtualCharactorStore;
 using PetDesktopApp.Views;
 using PetDesktopApp.Views.Set;
 using PetService.Http;
-using PetService.Http.Activity;
 using PetService.Http.Character;
 using PetService.Http.CheckVersion;
 using PetService.Http.Game.Upload;
 using PetService.Http.GameRelated;
 using PetService.Http.Login;
-using PetService.Http.Login.AutoLogin;
-using PetService.Http.Login.GetAppUseCardInfo;
-using PetService.Http.Login.JpLogin;
-using PetService.Http.Login.SteamLogin;
-using PetService.Http.Login.Sydavik;
-using PetService.Http.Login.Sydavik.Model;
 using PetService.Http.OSS;
 using PetService.Http.PersonalCenter;
 using PetService.Http.PersonalCenter.AccountRecharge;
@@ -825,7 +819,7 @@ namespace PetDesktopApp.ViewModels
                 Application.Current.Shutdown();
             }
 
-            if (!await SingletonBase<LZController>.Instance.HandleMelvirelUserLogin())
+            if (!await SingletonBase<LZController>.Instance.HandleLeginzoneUserLogin())
             {
                 await LoadCharacter();
             }
@@ -873,7 +867,7 @@ namespace PetDesktopApp.ViewModels
                         ["error_msg"] = errorMsg
                     });
                     LogUtil.LogError(new Exception(errorMsg), "steam login fail");
-                    DialogMessageBox.Show(errorMsg, "", MessageBoxButton.OK, 350, hasCancelButton: true);
+                    DialogMessageBox.Show(errorMsg, "", MessageBoxButton.OK, 350, isShowCloseBtn: true);
                 }
                 loginSucceed = isSuccess;
             }
@@ -1063,7 +1057,7 @@ namespace PetDesktopApp.ViewModels
                 {
                     if (!string.IsNullOrWhiteSpace(tipMessage))
                     {
-                        DialogMessageBox.Show(tipMessage, "", MessageBoxButton.OK, 350, hasCancelButton: true);
+                        DialogMessageBox.Show(tipMessage, "", MessageBoxButton.OK, 350, isShowCloseBtn: true);
                     }
                 }
                 else
@@ -1101,7 +1095,7 @@ namespace PetDesktopApp.ViewModels
                     & HotkeyManager.Regist(window, configProvider.GetConfig().StopTalkHotKeySet.ModifierKey, configProvider.GetConfig().StopTalkHotKeySet.Key, StopTalkKeyCallBackHande);
                 if (!result)
                 {
-                    DialogMessageBox.Show(Language.shortcut_key_registration_failed_please_reset_the_shortcut_key, "", MessageBoxButton.OK, 350, hasCancelButton: true);
+                    DialogMessageBox.Show(Language.shortcut_key_registration_failed_please_reset_the_shortcut_key, "", MessageBoxButton.OK, 350, isShowCloseBtn: true);
                 }
             });
         }
@@ -1642,7 +1636,7 @@ namespace PetDesktopApp.ViewModels
             if (count > 10)
             {
                 showToasting = true;
-                DialogMessageBox.Show(Language.please_do_not_press_and_hold_the_shortcut_key_it_will_trigger_the_recording_frequently, "Warning", MessageBoxButton.OKCancel, 350, hasCancelButton: true);
+                DialogMessageBox.Show(Language.please_do_not_press_and_hold_the_shortcut_key_it_will_trigger_the_recording_frequently, "Warning", MessageBoxButton.OKCancel, 350, isShowCloseBtn: true);
                 showToasting = false;
                 count = 0;
                 return;
@@ -1709,7 +1703,7 @@ namespace PetDesktopApp.ViewModels
                     }
                     else
                     {
-                        DialogMessageBox.Show(Language.Record_Failed + "：" + ex.Message, "", MessageBoxButton.OK, 350, hasCancelButton: true);
+                        DialogMessageBox.Show(Language.Record_Failed + "：" + ex.Message, "", MessageBoxButton.OK, 350, isShowCloseBtn: true);
                     }
                 });
             }

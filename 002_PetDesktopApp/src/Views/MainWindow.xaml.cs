@@ -25,7 +25,7 @@ using PetDesktopApp.Views.Set;
 using PetService.Http;
 using PetService.Http.Activity;
 using PetService.Http.Character;
-using PetService.Http.Login.User;
+using static PetService.Http.Login.User;
 using Prism.Events;
 using Prism.Ioc;
 using System;

@@ -359,7 +359,10 @@ namespace PetDesktopApp.Domain.Model
 		/// <summary>
 		/// 无交互模式
 		/// </summary>
-		NoInteractive
+		NoInteractive,
+		Background = NoInteractive,
+		Normal = Interactive,
+		Activity = Interactive
 	}
 	public class Global
 	{
@@ -399,6 +402,16 @@ namespace PetDesktopApp.Domain.Model
 		}
 
 		public static SystemPowerStatus SystemPowerStatus { get; set; } = SystemPowerStatus.Resume;
+
+		public static string GetMachineName() => Environment.MachineName;
+
+		/// <summary>
+		/// 剧情页打开方式: 0 打开指定剧情, 1 活动剧情列表
+		/// </summary>
+		public static class OpenStoryType
+		{
+			public const int TaskStory = 0, ShowMainStoryList = 0, ActivityStory = 1, ShowActivityStoryList = 1;
+		}
 
 		private static string version;
 		public static string Version
@@ -962,7 +975,10 @@ namespace PetDesktopApp.Domain.Model
 	{
 		Info,
 		Error,
-		Warn
+		Warn,
+		SysSetAbnormal,
+		ChatStateChange,
+		None
 	}
 
 	public class ToastMessage : BindableBase

@@ -12,8 +12,6 @@ using PetDesktopApp.Helper.Status.Behavior;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModel.Home;
 using PetService.Http;
-using PetService.Http.Activity;
-using PetService.Http.Login;
 using Prism.Ioc;
 using System.Collections.Concurrent;
 using User = PetService.Http.Login.User;

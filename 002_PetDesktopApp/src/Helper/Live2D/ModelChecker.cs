@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 using PetClient.Helper;
-using SocketIO.Serializer.Core;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Windows.Media.Animation;
@@ -120,7 +119,7 @@ namespace PetDesktopApp.Helper.Live2D
                 query["app_channel"] = Global.Channel.Value;
                 query["download_web_id"] = Global.WebID.Value;
                 query["intimacy_level"] = usingCharacter.IntimacyLevel.ToString();
-                query["show_live2d"] = Global.RunModel == SocketIO.Serializer.Core.WebSocket.SocketIOClientRunModel.Server ? "1" : "0";
+                query["show_live2d"] = Global.RunModel == RunMode.Interactive ? "1" : "0";
                 uriBuilder.Query = query.ToString();
                 return uriBuilder;
             }

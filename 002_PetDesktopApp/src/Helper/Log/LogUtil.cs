@@ -10,6 +10,7 @@ namespace PetDesktopApp.Helper.Log
     using Sentry;
     using System;
     using System.IO;
+    using ILogger = Microsoft.Extensions.Logging.ILogger;
 
     public class LogUtil
     {

@@ -22,7 +22,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using Newtonsoft.Json.Linq;
 
 namespace PetDesktopApp.Helper.ServerPush

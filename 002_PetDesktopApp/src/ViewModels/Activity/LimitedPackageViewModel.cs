@@ -8,7 +8,7 @@ using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.Helper.WebViewInterop;
+using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.ViewModels.ReceiveProps;
 using PetDesktopApp.ViewModels.Set;
 using PetDesktopApp.Views.Activity;

@@ -3,6 +3,7 @@ using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Volc.data;
 using PetService.Http;
 using PetService.Http.Login;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.ViewModels.Common;
 using PetService;

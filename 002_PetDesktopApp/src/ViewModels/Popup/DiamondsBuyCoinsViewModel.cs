@@ -5,7 +5,6 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Views.Set;
 using PetService.Http.Activity;
-using PetService.Http.Popup;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;

@@ -4,7 +4,8 @@ using Newtonsoft.Json.Linq;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using Config = PetDesktopApp.Domain.Model.Config;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
@@ -384,7 +385,7 @@ public class UpdateAccountViewModel : ValidatableBindableBase , IConfigReaderPro
                 UpdateWnd.Close();
                 //提示
                 if (DialogMessageBox.Show(Language.TheMobilePhoneNumberHasBeenAssociatedWithAnotherAccountWhetherToChangeToTheCurrentAccountTheOriginalAccountDataWillBeLostAfterTheBindingPleaseBeCautiousAboutChangingTheBinding,
-                        Language.TipsForChangingTies, MessageBoxButton.YesNo,minHeight:350) == MessageBoxResult.Yes)
+                        Language.TipsForChangingTies, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     //重绑覆盖
                     var d=await UpdateAccountRequest.AccountDeleteByConditionsInterface(NewUpdateInfo, 1);

@@ -1,7 +1,7 @@
 using PetClient.Helper;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
-using PetDesktopApp.Domain.Model.Global;
+using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Volc.data;

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using PetService.Http.Character;
 using PetDesktopApp.Assets.LanguageSourse;
 using System.Security.Cryptography;
 

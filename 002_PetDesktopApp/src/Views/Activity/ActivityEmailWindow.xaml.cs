@@ -1,17 +1,15 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using System.ComponentModel;
 using Wpf.Ui.Controls;
-using PetService.Http.Activity;
 using System.Windows;
 using System.IO.Packaging;
 using static System.Web.HttpUtility;
-using PetService.Http.Login;
 using static PetService.Http.Login.User;
-using PetService.Http.Login.RquestBody.UserRequestBody;
 using PetDesktopApp.ViewModels.Set;
 using PetDesktopApp.Helper.Volc.data;
 using System;

@@ -6,7 +6,6 @@ using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels.Set;
 using PetService.Http;
 using PetService.Http.Character;
-using PetService.Http.Setting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,6 +2,7 @@ using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
 using Prism.Events;
 using Prism.Ioc;
@@ -34,11 +35,11 @@ namespace PetDesktopApp.Views.Guide
             //background image choose language
             if (Config.ProductType == Config.ProductChannel.tx_mascot)
             {
-                GuideImg.Source = new BitmapImage(new Uri(Language.Guide_Picture_Txj, UriKind.RelativeOrAbsolute));
+                GuideImg.Source = new BitmapImage(new Uri(Assets.LanguageSourse.Language.Guide_Picture_Txj, UriKind.RelativeOrAbsolute));
             }
             else
             {
-                GuideImg.Source = new BitmapImage(new Uri(Language.Guide_Picture, UriKind.RelativeOrAbsolute));
+                GuideImg.Source = new BitmapImage(new Uri(Assets.LanguageSourse.Language.Guide_Picture, UriKind.RelativeOrAbsolute));
             }
         }
 

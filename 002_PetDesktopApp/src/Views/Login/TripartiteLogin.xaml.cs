@@ -54,14 +54,14 @@ namespace PetDesktopApp.Views.Login
                 FirstTitle.Visibility = Visibility.Collapsed;
                 Grid.SetColumn(NextTitle, 0);
                 Grid.SetColumnSpan(NextTitle,2);
-                NextTitle.Text = type == TripartitleLoginType.VerifyQQ ? Language.BindQQSourceText : Language.BindWeChatSourceText;
+                NextTitle.Text = type == TripartitleLoginType.VerifyQQ ? Assets.LanguageSourse.Language.BindQQSourceText : Assets.LanguageSourse.Language.BindWeChatSourceText;
             }
             else
             {
                 FirstTitle.Visibility = Visibility.Visible;
                 Grid.SetColumn(NextTitle, 1);
                 Grid.SetColumnSpan(NextTitle, 1);
-                NextTitle.Text = type == TripartitleLoginType.VerifyQQ ? Language.BindQQ : Language.BindWeChat;
+                NextTitle.Text = type == TripartitleLoginType.VerifyQQ ? Assets.LanguageSourse.Language.BindQQ : Assets.LanguageSourse.Language.BindWeChat;
             }
 
             this.Closed += TripartiteLogin_Closed;

@@ -3,6 +3,7 @@ using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Business.Notification;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Audio;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.Log;

@@ -70,7 +70,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
         if (taskList.Contains(TaskInfo.TaskID.ToString()))
         {
             ReceiveButton.IsEnabled = false;
-            ReceiveButton.Content = Language.ReceiveOver;
+            ReceiveButton.Content = Assets.LanguageSourse.Language.ReceiveOver;
         }
     }
 
@@ -133,7 +133,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
                 if (TaskInfo.TaskType ==  -1)    //引导任务未完成
                 {
                     TaskImage.Source = new BitmapImage(new Uri("/Assets/Images/Static/FirstLoginNotFinishTask.png", UriKind.Relative));
-                    TaskTitle.Text = Language.ThereAreStillUnfinishedTasksAtTheMoment;
+                    TaskTitle.Text = Assets.LanguageSourse.Language.ThereAreStillUnfinishedTasksAtTheMoment;
                     Grid.SetRowSpan(TaskTitle, 2);
                     SetShowContent(TaskInfo.TaskCoins, TaskInfo.TaskExp);
                     TaskTitle.VerticalAlignment = VerticalAlignment.Bottom;
@@ -141,7 +141,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
                 else if (TaskInfo.TaskType == -2)    //每日签到
                 {
                     TaskImage.Source = new BitmapImage(new Uri("https://cdn.example/tasks_image/daily_login.png"));
-                    TaskTitle.Text = Language.DailyCheckIn;
+                    TaskTitle.Text = Assets.LanguageSourse.Language.DailyCheckIn;
                     SetShowContent(TaskInfo.TaskCoins, TaskInfo.TaskExp);
                 }
                 else
@@ -153,22 +153,22 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
                 if (TaskInfo.received == 0)
                 {
                     this.ReceiveButton.IsEnabled = false;
-                    ReceiveButton.Content = Language.ReceiveOver;
+                    ReceiveButton.Content = Assets.LanguageSourse.Language.ReceiveOver;
                 }
                 else if (TaskInfo.received == 1 && TaskInfo.TaskType == -1)    //未领取已完成的引导任务
                 {
                     this.ReceiveButton.IsEnabled = true;
-                    ReceiveButton.Content = Language.ViewTasks;
+                    ReceiveButton.Content = Assets.LanguageSourse.Language.ViewTasks;
                 }
                 else if (TaskInfo.received == 1 && TaskInfo.TaskType == -2)    //未领取已完成的签到任务
                 {
                     this.ReceiveButton.IsEnabled = true;
-                    ReceiveButton.Content = Language.CheckIn;
+                    ReceiveButton.Content = Assets.LanguageSourse.Language.CheckIn;
                 }
                 else if (TaskInfo.received == 1)    //未领取已完成的主线任务
                 {
                     this.ReceiveButton.IsEnabled = true;
-                    ReceiveButton.Content = Language.Receive;
+                    ReceiveButton.Content = Assets.LanguageSourse.Language.Receive;
                 }
             });
         }
@@ -211,7 +211,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
         ReportTaskNotificationClick("点击按钮");
 
         this.ReceiveButton.IsEnabled = false;
-        ReceiveButton.Content = Language.ReceiveOver;
+        ReceiveButton.Content = Assets.LanguageSourse.Language.ReceiveOver;
 
         this.AnimationClose();
     }
@@ -226,7 +226,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
         if(taskid == TaskInfo.TaskID)
         {
             ReceiveButton.IsEnabled = false;
-            ReceiveButton.Content = Language.ReceiveOver;
+            ReceiveButton.Content = Assets.LanguageSourse.Language.ReceiveOver;
         }
     }
     private void TaskNotifications_Closed(object? sender, EventArgs e)

@@ -4,7 +4,7 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Toast;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.Helper.WebViewInterop;
+using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.Views.Set;
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.EventBus;

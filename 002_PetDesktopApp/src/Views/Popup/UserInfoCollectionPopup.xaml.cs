@@ -8,7 +8,7 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels;
-using PetService.Http.Setting.UpdateAccountRequest;
+using PetService.Http.Setting;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -76,7 +76,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
     //如果日期选择器输入为空会触发报错
     private void SetDatePicker_DateValidationError(object sender, DatePickerDateValidationErrorEventArgs e)
     {
-        SetDatePickerErrorMsg(Language.PleaseEnterTheCorrectDateOfBirth);
+        SetDatePickerErrorMsg(Assets.LanguageSourse.Language.PleaseEnterTheCorrectDateOfBirth);
     }
 
     private void SetDatePicker_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
@@ -92,7 +92,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                SetDatePickerErrorMsg(Language.PleaseEnterYourDateOfBirth);
+                SetDatePickerErrorMsg(Assets.LanguageSourse.Language.PleaseEnterYourDateOfBirth);
             });
             return;
         }
@@ -100,7 +100,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                SetDatePickerErrorMsg(Language.PleaseEnterTheCorrectDateOfBirth);
+                SetDatePickerErrorMsg(Assets.LanguageSourse.Language.PleaseEnterTheCorrectDateOfBirth);
             });
             return;
         }
@@ -165,7 +165,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                SetDatePickerErrorMsg(Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou);
+                SetDatePickerErrorMsg(Assets.LanguageSourse.Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou);
             });
         }
 
@@ -180,7 +180,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
 
         Application.Current.Dispatcher.BeginInvoke(() =>
         {
-            SetDatePickerErrorMsg(Language.FailedToSetDateOfBirth + ":" + res?.ErrorMessage);
+            SetDatePickerErrorMsg(Assets.LanguageSourse.Language.FailedToSetDateOfBirth + ":" + res?.ErrorMessage);
         });
     }
     #endregion
@@ -195,7 +195,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                this.SetSexError.Text = Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou;
+                this.SetSexError.Text = Assets.LanguageSourse.Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou;
             });
         }
 
@@ -214,7 +214,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
 
         Application.Current.Dispatcher.BeginInvoke(() =>
         {
-            this.SetSexError.Text = Language.FailedToSetUserGender + ":" + usersexres?.ErrorMessage;
+            this.SetSexError.Text = Assets.LanguageSourse.Language.FailedToSetUserGender + ":" + usersexres?.ErrorMessage;
         });
     }
     #endregion
@@ -266,7 +266,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                SetUserNameErrorMsg(Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou);
+                SetUserNameErrorMsg(Assets.LanguageSourse.Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou);
             });
         }
 
@@ -282,7 +282,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                SetUserNameErrorMsg(Language.FailedToSetUsername + ":" + usernameres?.ErrorMessage);
+                SetUserNameErrorMsg(Assets.LanguageSourse.Language.FailedToSetUsername + ":" + usernameres?.ErrorMessage);
             });
         }
     }

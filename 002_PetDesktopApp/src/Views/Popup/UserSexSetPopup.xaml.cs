@@ -4,11 +4,11 @@ using Prism.Ioc;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Domain.Model.CommonClassManage;
+using static PetDesktopApp.Domain.Model.CommonClassManage;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.ViewModels.Set;
-using PetService.Http.Setting.UpdateAccountRequest;
+using PetService.Http.Setting;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -41,12 +41,12 @@ public partial class UserSexSetPopup : DialogWindow
         if (string.IsNullOrEmpty(this.wndaddinfo.StringInfo))
         {
             this.UserSexComboBox.SelectedValue = "1";
-            this.UserSexSetTitle.Text = Language.SetTheGender;//设置性别
+            this.UserSexSetTitle.Text = Assets.LanguageSourse.Language.SetTheGender;//设置性别
         }
         else
         {
             this.UserSexComboBox.SelectedValue = this.wndaddinfo.StringInfo;
-            this.UserSexSetTitle.Text = Language.ChangeGender;//修改性别
+            this.UserSexSetTitle.Text = Assets.LanguageSourse.Language.ChangeGender;//修改性别
         }
 
         //SetPage关闭则本窗口也关闭
@@ -79,7 +79,7 @@ public partial class UserSexSetPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                this.SetSexPickerError.Text = Language.FailedToSetUserGender;
+                this.SetSexPickerError.Text = Assets.LanguageSourse.Language.FailedToSetUserGender;
             });
             return;
         }
@@ -88,7 +88,7 @@ public partial class UserSexSetPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                this.SetSexPickerError.Text = Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou;
+                this.SetSexPickerError.Text = Assets.LanguageSourse.Language.TheInformationHasBeenConfirmedPleaseWaitWhileWeAreProcessingItForYou;
             });
         }
 
@@ -102,11 +102,11 @@ public partial class UserSexSetPopup : DialogWindow
             string DisplayText = string.Empty;
             if (string.IsNullOrEmpty(this.wndaddinfo.StringInfo))
             {
-                DisplayText = Language.TheSetupWasSuccessful;
+                DisplayText = Assets.LanguageSourse.Language.TheSetupWasSuccessful;
             }
             else
             {
-                DisplayText = Language.TheModificationWasSuccessful;
+                DisplayText = Assets.LanguageSourse.Language.TheModificationWasSuccessful;
             }
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
@@ -123,7 +123,7 @@ public partial class UserSexSetPopup : DialogWindow
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                this.SetSexPickerError.Text = Language.FailedToSetUserGender + ":" + res?.ErrorMessage;
+                this.SetSexPickerError.Text = Assets.LanguageSourse.Language.FailedToSetUserGender + ":" + res?.ErrorMessage;
             });
         }
     }

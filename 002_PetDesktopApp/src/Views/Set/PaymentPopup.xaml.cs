@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.DataReport.DataReportPara;
 using PetDesktopApp.Helper.EventBus;

@@ -1,8 +1,9 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Control.Overlay;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
-using PetDesktopApp.Helper.WebViewInterop;
+using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Models;
@@ -17,7 +18,6 @@ using Newtonsoft.Json;
 using PetSystem.FAQ;
 using System.Threading.Tasks;
 using static PetService.Http.Login.User;
-using PetService.Http.Activity;
 using System.Diagnostics;
 using PetDesktopApp.Web;
 using PetDesktopApp.Domain.Model;

@@ -6,7 +6,7 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Toast;
 using PetDesktopApp.Helper.Utilty;
-using PetDesktopApp.Helper.WebViewInterop;
+using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.ViewModels;
 using PetDesktopApp.ViewModels.Set;
 using PetService.Http;

@@ -6,6 +6,7 @@ using PetDesktopApp.Control;
 using PetDesktopApp.Directive.Manager;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels.VirtualCharactorStore;
 using PetService.Http;

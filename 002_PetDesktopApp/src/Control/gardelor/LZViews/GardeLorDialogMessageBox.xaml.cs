@@ -44,7 +44,7 @@ namespace PetDesktopApp.Control.gardelor.LZViews
                 win.Width = width;
                 if (string.IsNullOrEmpty(caption))
                 {
-                    caption = Language.LZDialogMessageTitle;
+                    caption = Assets.LanguageSourse.Language.LZDialogMessageTitle;
                 }
                 win.LZTipCaption.Text = caption;
                 win.Title = caption;
@@ -81,28 +81,28 @@ namespace PetDesktopApp.Control.gardelor.LZViews
                 switch (button)
                 {
                     case MessageBoxButton.OK:
-                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.are_you_sure : okContent;
+                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.are_you_sure : okContent;
                         win.btnConfirm.Visibility = Visibility.Visible;
                         win.btnCancel.Visibility = Visibility.Collapsed;
 
                         break;
                     case MessageBoxButton.OKCancel:
-                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.are_you_sure : okContent;
+                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.are_you_sure : okContent;
                         win.btnConfirm.Visibility = Visibility.Visible;
-                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.cancel : cancelContent;
+                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.cancel : cancelContent;
                         win.btnCancel.Visibility = Visibility.Visible;
 
                         break;
                     case MessageBoxButton.YesNo:
-                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.Yes : okContent;
+                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.Yes : okContent;
                         win.btnConfirm.Visibility = Visibility.Visible;
-                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.No : cancelContent;
+                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.No : cancelContent;
                         win.btnCancel.Visibility = Visibility.Visible;
                         break;
                     case MessageBoxButton.YesNoCancel:
-                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Language.Yes : okContent;
+                        win.btnConfirm.Content = string.IsNullOrEmpty(okContent) ? Assets.LanguageSourse.Language.Yes : okContent;
                         win.btnConfirm.Visibility = Visibility.Visible;
-                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Language.No : cancelContent;
+                        win.btnCancel.Content = string.IsNullOrEmpty(cancelContent) ? Assets.LanguageSourse.Language.No : cancelContent;
                         win.btnCancel.Visibility = Visibility.Visible;
                         break;   
                     default:

@@ -14,6 +14,7 @@ using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Domain.Model.GameAssistant;
 using PetDesktopApp.Domain.Model.WebSocket.ServerPayload;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.Audio;
 using PetDesktopApp.Helper.DB;
 using PetDesktopApp.Helper.DB.HintDB;

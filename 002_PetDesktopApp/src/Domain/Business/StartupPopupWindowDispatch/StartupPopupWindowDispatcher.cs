@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using PetClient.Helper;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;

@@ -1,6 +1,7 @@
 using PetClient.Helper;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.TOS;

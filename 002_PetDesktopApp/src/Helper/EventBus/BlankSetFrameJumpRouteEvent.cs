@@ -1,0 +1,8 @@
+using PetDesktopApp.Domain.Model;
+using Prism.Events;
+
+namespace PetDesktopApp.Helper.EventBus;
+
+public class BlankSetFrameJumpRouteEvent : PubSubEvent<CommonClassManage.NavigateAndParam>
+{
+}

@@ -1,0 +1,7 @@
+using Prism.Events;
+
+namespace PetDesktopApp.Helper.EventBus;
+
+public class MembershipPaySuccess : PubSubEvent
+{
+}

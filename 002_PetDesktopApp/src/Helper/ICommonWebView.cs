@@ -1,0 +1,10 @@
+namespace PetDesktopApp.Helper
+{
+    /// <summary>
+    /// 承载网页的控件
+    /// </summary>
+    public interface ICommonWebView
+    {
+        void PostWebMessage(string msg, bool IsPostAsJson = false);
+    }
+}

@@ -1,0 +1,7 @@
+namespace PetClient.ErrorCode
+{
+    public enum ErrorStatus
+    {
+        OK,
+    }
+}

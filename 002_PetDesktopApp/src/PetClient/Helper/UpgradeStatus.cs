@@ -1,0 +1,10 @@
+namespace PetClient.Helper
+{
+    public enum UpgradeStatus
+    {
+        Loading,
+        Grading,
+        GradeSuccess,
+        GradeFailed,
+    }
+}
