@@ -109,6 +109,16 @@ public partial class App : PrismApplication
         ContinuousWorker<UIThreadHangChecker>.Instance.Start();
         UnHandledExceptionHelper.Catch(this);
     }
+    protected override void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        containerRegistry.RegisterSingleton<SetViewModel>();
+        containerRegistry.RegisterSingleton<ViewModels.MainWindowViewModel>();
+        containerRegistry.RegisterSingleton<Helper.Chat.ChatHelper>();
+        containerRegistry.RegisterSingleton<ShellModule>();
+        containerRegistry.RegisterSingleton<IConfigReaderProvider, ConfigReaderProvider>();
+        containerRegistry.RegisterSingleton<Helper.AppWatcher.IAppWatch, Helper.AppWatcher.AppWatchHelper>();
+        containerRegistry.Register(typeof(PetClient.Helper.IHotKeySubscriber), typeof(ViewModels.MainWindowViewModel), null);
+    }
     protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
     {
         moduleCatalog.AddModule<ShellModule>();

@@ -147,7 +147,7 @@ namespace PetService.Http.Character
     public class CharactorInfo
     {
         [JsonPropertyName("character_id")]
-        public long CharacterId { get; set; }
+        public int CharacterId { get; set; }
 
         [JsonPropertyName("character_catalog")]
         public CharacterCatalogType CharacterCatalog { get; set; }

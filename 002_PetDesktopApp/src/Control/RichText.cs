@@ -31,4 +31,28 @@ namespace PetDesktopApp.Control
     {
         public const int neutral = 0;
     }
+
+    public static class RichTextExtend
+    {
+        /// <summary>
+        /// 显示消息文本, 其中的链接可点击
+        /// </summary>
+        public static void SetRichText(this TextBlock textBlock, string text)
+        {
+            textBlock.Inlines.Clear();
+            foreach (var part in System.Text.RegularExpressions.Regex.Split(text ?? "", @"(https?://\S+)"))
+            {
+                if (part.StartsWith("http"))
+                {
+                    var link = new System.Windows.Documents.Hyperlink(new System.Windows.Documents.Run(part)) { NavigateUri = new Uri(part) };
+                    link.RequestNavigate += (s, e) => PetDesktopApp.Helper.HyperlinkHelper.OpenLink(e.Uri.AbsoluteUri);
+                    textBlock.Inlines.Add(link);
+                }
+                else if (part.Length > 0)
+                {
+                    textBlock.Inlines.Add(new System.Windows.Documents.Run(part));
+                }
+            }
+        }
+    }
 }

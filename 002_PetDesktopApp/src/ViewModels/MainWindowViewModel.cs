@@ -6,38 +6,23 @@ using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Business.Gardelor;
 using PetDesktopApp.Domain.Business.Gardelor.Model;
-using PetDesktopApp.Domain.Business.LevelUp;
 using PetDesktopApp.Domain.Business.Notification;
-using PetDesktopApp.Domain.Business.Prop;
-using PetDesktopApp.Domain.Business.Task.TaskFinish;
 using PetDesktopApp.Domain.Business.UploadLog;
-using PetDesktopApp.Domain.Business.WelfareCenter;
-using PetDesktopApp.Domain.Business.WelfareCenter.Share;
 using PetDesktopApp.Domain.Business.Sydavik;
-using PetDesktopApp.Domain.Business.Sydavik.Model;
 using PetDesktopApp.Domain.Model;
 using static PetDesktopApp.Domain.Model.CommonClassManage;
-using PetDesktopApp.Domain.Model.Entity;
-using PetDesktopApp.Domain.Model.PersonalCenter;
-using PetDesktopApp.Domain.Model.PersonalCenter.UsageHistory;
 using PetDesktopApp.Helper;
 using Config = PetDesktopApp.Helper.Config;
-using PetDesktopApp.Helper.AppWatcher;
 using PetDesktopApp.Helper.Audio;
 using PetDesktopApp.Helper.Chat;
 using PetDesktopApp.Helper.DataReport;
-using PetDesktopApp.Helper.DataReport.Account;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Extend;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Live2D;
 using PetDesktopApp.Helper.Status.Behavior;
-using PetDesktopApp.Helper.Versions;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Helper.Volc.TOS;
-using PetDesktopApp.Helper.Win32;
-using PetDesktopApp.Properties;
-using PetDesktopApp.Versions.Model;
 using PetDesktopApp.ViewModels;
 using PetDesktopApp.ViewModels.Login;
 using PetDesktopApp.ViewModels.Set;
@@ -47,16 +32,7 @@ using PetDesktopApp.Views.Set;
 using PetService.Http;
 using PetService.Http.Character;
 using PetService.Http.CheckVersion;
-using PetService.Http.Game.Upload;
-using PetService.Http.GameRelated;
 using PetService.Http.Login;
-using PetService.Http.OSS;
-using PetService.Http.PersonalCenter;
-using PetService.Http.PersonalCenter.AccountRecharge;
-using PetService.Http.PersonalCenter.UsageHistory;
-using PetService.Http.PersonalCenter.UsageHistory.Model;
-using PetService.Http.ReportChargeUsage;
-using PetService.Http.RequestSetting;
 using PetService.Http.UnreadStatus;
 using Prism.Commands;
 using Prism.Events;
@@ -197,6 +173,12 @@ namespace PetDesktopApp.ViewModels
             {
                 if (IsScreenshotOpen) { return Language.unidentify_screen_information; } else { return Language.click_start_to_recognize_screen_information_only_genshin_famine_inside_information; }
             }
+        }
+
+        private void HandleUILanChanged()
+        {
+            RaisePropertyChanged(nameof(AoiceTip));
+            RaisePropertyChanged(nameof(ScreenshotTip));
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using PetDesktopApp.DataServices;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;

@@ -4,7 +4,6 @@ using PetClient.Helper;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Control.Overlay;
-using PetDesktopApp.Control.SwitchModel;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Audio;
@@ -96,6 +95,7 @@ namespace PetDesktopApp.Views
             #endregion
 
             InitializeComponent();
+            DataContext = ContainerLocator.Container.Resolve<MainWindowViewModel>();
 
             //穿透形象webview2,放在初始化之后
             webview2ClickThroughPreventer = new Webview2ClickThroughPreventer(CharatorWebView,charactorBkImg);

@@ -1,9 +1,7 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain;
 using PetDesktopApp.Domain.Business.Gardelor;
-using PetDesktopApp.Domain.Controllers;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Helper.BNet;
 using System.ComponentModel.Design;
 
 namespace PetDesktopApp.Web

@@ -1,7 +1,5 @@
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Helper.EventBus;
-using PetDesktopApp.Model.InitData;
-using PetDesktopApp.Views.BrinoroViews;
 using System.Windows;
 using System.Windows.Controls;
 namespace PetDesktopApp.Control.BrinoroControl

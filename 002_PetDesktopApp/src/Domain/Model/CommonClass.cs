@@ -25,7 +25,6 @@ using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Status.Behavior;
 using Prism.Events;
 using Prism.Ioc;
-using PetDesktopApp.Domain.Business.PetChat;
 using System.Threading;
 using Prism.Mvvm;
 namespace PetDesktopApp.Domain.Model

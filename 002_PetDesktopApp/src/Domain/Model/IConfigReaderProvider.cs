@@ -19,7 +19,10 @@ namespace PetDesktopApp.Domain.Model
         private readonly object locker = new object();
         private Config config;
 
-        private static string ConfigFile => Path.Combine(FileHelper.DataPath, "config.json");
+        /// <summary>
+        /// 设置文件, 默认为 DataPath 下的 config.json
+        /// </summary>
+        public string ConfigFile { get; init; } = Path.Combine(FileHelper.DataPath, "config.json");
 
         public IConfigReader GetConfig()
         {
@@ -40,7 +43,7 @@ namespace PetDesktopApp.Domain.Model
             }
         }
 
-        private static Config Load()
+        private Config Load()
         {
             var loaded = new Config
             {

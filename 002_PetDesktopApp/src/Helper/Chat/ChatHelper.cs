@@ -19,7 +19,6 @@ using PetService.Http;
 using PetService.Http.Data;
 using PetDesktopApp.ViewModels;
 using PetDesktopApp.Helper.AppWatcher;
-using WindowManager = PetDesktopApp.Helper.Windows.WindowManager;
 
 namespace PetDesktopApp.Helper.Chat
 {

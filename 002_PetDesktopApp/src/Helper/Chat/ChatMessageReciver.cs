@@ -300,7 +300,7 @@ namespace PetDesktopApp.Helper.Chat
                                             });
                                         }
 
-                                        if (!AudioManager.IsDeviceNumberValid())
+                                        if (!AudioManager.IsDeviceNumberValid(-1, DataFlow.Render))
                                         {
                                             throw new Exception(Language.an_error_occurred_while_selecting_an_audio_device_please_check_the_audio_input_and_output_device_on_your_computer_and_set_it_up);
                                         }
@@ -554,7 +554,7 @@ namespace PetDesktopApp.Helper.Chat
             }
 
             //这个地方完成了一个播放请求   那么应该OK
-            AudioManager.PullNewAudioToQueue(url: audioUrl,
+            AudioManager.PullNewAudioToQueue(filePath: audioUrl,
                 audioText: volcMessage.AudioText,
                 emotion: volcMessage.Emotion,
                 petAnimation: string.IsNullOrEmpty(recommandTopic) ? PetBehavior.SAYING : null,
@@ -562,7 +562,7 @@ namespace PetDesktopApp.Helper.Chat
                 recommandTopic: recommandTopic,
                 chatTitle: chatTitle,
                 contextId: volcMessage.ContextId,
-                generateSource: volcMessage.GenerationSource,
+                generationSource: volcMessage.GenerationSource,
                 messageMergeId: volcMessage.MessageMergeid,
                 textShowType: textShowType,
                 messageExtType: finalMessageExtType);
@@ -586,7 +586,7 @@ namespace PetDesktopApp.Helper.Chat
                         ["mp3_url"] = mp3AudioUrl
                     });
                     var start = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                    var downloadRes = await CommonHelper.DonwnloadAsync(url: mp3AudioUrl!, localFile: path);
+                    var downloadRes = await CommonHelper.DonwnloadAsync(null, mp3AudioUrl!, path, 120);
                     if (downloadRes != null)
                     {
                         VolcDataRequestManager.Instance.Post(VolcEvents.DOWNLOID_MUSIC_SUCCESS, new JObject
@@ -596,7 +596,7 @@ namespace PetDesktopApp.Helper.Chat
                             ["cost_time"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - start
                         });
                         AudioManager.PullNewAudioToQueue
-                        (url: downloadRes,
+                        (filePath: downloadRes,
                             audioText: "",
                             emotion: 0,
                             petAnimation: PetBehavior.SING,
@@ -604,7 +604,7 @@ namespace PetDesktopApp.Helper.Chat
                             recommandTopic: null,
                             chatTitle: null,
                             contextId: null,
-                            generateSource: null,
+                            generationSource: null,
                             messageMergeId: null,
                             textShowType: TextShowType.NORMAL,
                             messageExtType: MessageExtType.Normal);
@@ -620,7 +620,7 @@ namespace PetDesktopApp.Helper.Chat
                     });
                     LogUtil.LogInfo("歌曲已经存在 " + path + "，直接播放", true);
                     AudioManager.PullNewAudioToQueue
-                    (url: path,
+                    (filePath: path,
                         audioText: "",
                         emotion: 0,
                         petAnimation: PetBehavior.SING,
@@ -628,7 +628,7 @@ namespace PetDesktopApp.Helper.Chat
                         recommandTopic: null,
                         chatTitle: null,
                         contextId: null,
-                        generateSource: null,
+                        generationSource: null,
                         messageMergeId: null,
                         textShowType: TextShowType.NORMAL,
                         messageExtType: MessageExtType.Normal);

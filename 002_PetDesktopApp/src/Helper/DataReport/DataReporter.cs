@@ -9,7 +9,6 @@ using System.Globalization;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
-using PetService.Http.Geographical;
 using System.Windows;
 using Application = System.Windows.Application;
 

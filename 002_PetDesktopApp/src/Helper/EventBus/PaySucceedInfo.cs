@@ -9,5 +9,5 @@ public class PaySucceedInfo
     /// <summary>
     /// 是否含需去兑换商店领取的奖励
     /// </summary>
-    public bool HaveOutstationGoods { get; set; }
+    public bool? HaveOutstationGoods { get; set; }
 }

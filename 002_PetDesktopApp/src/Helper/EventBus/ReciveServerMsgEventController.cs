@@ -1,8 +1,6 @@
-using Grpc.Net.Client;
 using Prism.Events;
 using Prism.Ioc;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Exceptions;
 namespace PetDesktopApp.Helper.EventBus
 {
     /// <summary>

@@ -18,8 +18,6 @@ using PetDesktopApp.Web;
 using Prism.Events;
 using Prism.Ioc;
 using PetService.Http.Character;
-using PetService.Http.Reporter.Model;
-using PetDesktopApp.ViewModels.VirtualCharactor;
 using PetDesktopApp.Helper.Volc.data;
 using Polly;
 using Newtonsoft.Json.Linq;

@@ -27,7 +27,6 @@ using Prism.Commands;
 using Prism.Ioc;
 using PetDesktopApp.Control;
 using PetDesktopApp.Assets.LanguageSourse;
-using PetDesktopApp.Control.FilterComm;
 using Application = System.Windows.Application;
 
 namespace PetDesktopApp.ViewModels.Activity
@@ -445,7 +444,7 @@ namespace PetDesktopApp.ViewModels.Activity
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        PetDesktopApp.Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = OpenStoryType.TaskStory, OpenStoryInfo = ResourceUpdateInfo.ItemId.ToString() });
+                        PetDesktopApp.Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = Global.OpenStoryType.TaskStory, OpenStoryInfo = ResourceUpdateInfo.ItemId.ToString() });
                         ColdStartwnd.Close();
                     }));
                     VolcDataRequestManager.Instance.Post(VolcEvents.SiteEvent, new Newtonsoft.Json.Linq.JObject() { { "from", "SiteNotification" }, { "event_fun", "open_character_story" }, { "operation_id", SiteID }, { "resource_update_info", "主线剧情列表" } });
@@ -477,7 +476,7 @@ namespace PetDesktopApp.ViewModels.Activity
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        PetDesktopApp.Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = OpenStoryType.ActivityStory });
+                        PetDesktopApp.Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = Global.OpenStoryType.ActivityStory });
                         ColdStartwnd.Close();
                     }));
                     VolcDataRequestManager.Instance.Post(VolcEvents.SiteEvent, new Newtonsoft.Json.Linq.JObject() { { "from", "SiteNotification" }, { "event_fun", "open_activity_story" }, { "resource_update_info", "活动故事列表" } });

@@ -1,7 +1,6 @@
 using FluentValidation;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Windows;
 using System.Windows;
 
 namespace PetDesktopApp.ViewModels.Login {

@@ -13,7 +13,6 @@ using PetService.Http;
 using PetService.Http.Login;
 using Prism.Commands;
 using Prism.Ioc;
-using PetDesktopApp.Helper.Win;
 using System.Windows;
 using System.Windows.Controls;
 using static PetService.Http.Login.Register;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper.EventBus;
+using DataReport = PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Views.Set;
@@ -100,7 +101,7 @@ namespace PetDesktopApp.ViewModels.NotificationWindow
             {
                 if (Config.ProductType == Config.ProductChannel.sydavik)
                 {
-                    BlankSetFrame.OpenTask();
+                    BlankSetFrame.OpenTask(null);
                 }
                 else
                     ModalDialogManager.ShowDialog(DialogType.Set, "daily");

@@ -7,7 +7,6 @@ using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Game;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.ViewModels.Util;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;

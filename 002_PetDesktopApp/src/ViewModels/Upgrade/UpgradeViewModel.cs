@@ -3,6 +3,7 @@ using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.Views.Upgrade;
@@ -214,8 +215,8 @@ namespace PetDesktopApp.ViewModels.Upgrade
                     {
                         CancellationTokenSource cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(10));
                         string downloadFile = Path.Combine(FileHelper.DataPath, Path.GetFileName(info.CoverImg));
-                        (PetClient.ErrorCode.ErrorStatus status, string message) = await CommonHelper.DonwnloadAsync(cancellationTokenSource.Token, info.CoverImg, downloadFile);
-                        if (status != PetClient.ErrorCode.ErrorStatus.OK)
+                        var (status, message) = await CommonHelper.DonwnloadAsync(cancellationTokenSource.Token, info.CoverImg, downloadFile, null);
+                        if (status != Control.WaylandArmor.DownloadResultStatus.Success)
                         {
                             Helper.Log.LogUtil.LogWarning("下载升级背景图片失败:" + info.CoverImg);
                             return;

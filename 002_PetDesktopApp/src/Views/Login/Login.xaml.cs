@@ -1,6 +1,5 @@
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.Messages;
 using PetDesktopApp.ViewModels.Login;
 using Prism.Regions;
 using System;

@@ -1,6 +1,5 @@
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.UIModels;
 using PetDesktopApp.ViewModels.Login;
 using System;
 using System.Diagnostics;

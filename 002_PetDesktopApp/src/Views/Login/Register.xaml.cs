@@ -1,10 +1,7 @@
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Messages;
-using PetDesktopApp.Models;
 using PetDesktopApp.ViewModels.Login;
-using PetDesktopApp.Views.Windows;
 using System;
 using System.Diagnostics;
 using System.Windows;

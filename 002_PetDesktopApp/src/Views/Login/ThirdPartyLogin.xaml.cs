@@ -1,13 +1,12 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Web.WebView2.Core;
-using PetDesktopApp.Adapter;
 using PetDesktopApp.Assets.LanguageSourse;
 using PetDesktopApp.Control;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.DataReport;
+using EventBus = PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Magic;
 using PetDesktopApp.Helper.OAuth;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels.Login;

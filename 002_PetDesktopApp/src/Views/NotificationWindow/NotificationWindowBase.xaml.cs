@@ -96,6 +96,11 @@ namespace PetDesktopApp.Views.NotificationWindow
             this.BeginAnimation(LeftProperty, animation);
         }
 
+        private void OnCloseAnimationCompleted(object sender, EventArgs e)
+        {
+            Close();
+        }
+
         private void StartDelayAutoClose()
         {
             lock (_lock)

@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Toast;
 using PetDesktopApp.Helper.Volc.data;
 using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.Views.Set;

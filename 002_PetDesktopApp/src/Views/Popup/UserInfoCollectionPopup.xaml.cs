@@ -8,6 +8,7 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels;
+using PetDesktopApp.ViewModels.Popup.POpup;
 using PetService.Http.Setting;
 using System;
 using System.Windows;

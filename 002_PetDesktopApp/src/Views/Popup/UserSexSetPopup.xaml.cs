@@ -1,4 +1,3 @@
-using DeviceId;
 using Prism.Events;
 using Prism.Ioc;
 using PetDesktopApp.Assets.LanguageSourse;

@@ -1,8 +1,5 @@
-using PetDesktopApp.Common.Data.Db;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Toast;
-using PetDesktopApp.Helper.Utilty;
 using PetService.Http;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using PetDesktopApp.Common.Data.Db;
 using PetDesktopApp.Helper.Log;
 using PetService.Http;
 using System.Windows;

@@ -40,7 +40,7 @@ namespace PetDesktopApp.Views.Set
             var c = _Webview2Helper.CreateBroswer();
 
             _Webview2Helper.SetBackground(Background);
-            var dpd = DependencyPropertyDescriptor.FromProperty(Control.BackgroundProperty, typeof(UserControl));
+            var dpd = DependencyPropertyDescriptor.FromProperty(BackgroundProperty, typeof(UserControl));
             dpd?.AddValueChanged(this, OnBackgroundChanged);
 
             this.RootGrd.Children.Add(c);

@@ -1,8 +1,6 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Helper.HttpServer.Server.CharacterServer.Module;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.VirtualCharacter.Utility;
 using Prism.Ioc;
 using System;
 using System.Net.Security;

@@ -1,11 +1,7 @@
 using Newtonsoft.Json.Linq;
-using PetDesktopApp.Common.Data;
-using PetDesktopApp.Common.Data.Db;
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Toast;
-using PetDesktopApp.Helper.Utilty;
 using static PetDesktopApp.Helper.WebViewInterop;
 using PetDesktopApp.ViewModels;
 using PetDesktopApp.ViewModels.Set;

@@ -1,6 +1,5 @@
 using PetDesktopApp.Control;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Toast;
 using PetService.Http;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Helper.DataReport;
+using Config = PetDesktopApp.Helper.Config;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels.Activity;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Control;
 using static PetDesktopApp.Helper.CommonHelper;
-using PetDesktopApp.Helper.Factory;
 using PetDesktopApp.Helper.Volc.data;
 using PetDesktopApp.ViewModels.Upgrade;
 using PetDesktopApp.Views.Set;

@@ -3,7 +3,6 @@ using Microsoft.Web.WebView2.Wpf;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Control;
-using PetDesktopApp.Directive.Manager;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
 using Config = PetDesktopApp.Helper.Config;

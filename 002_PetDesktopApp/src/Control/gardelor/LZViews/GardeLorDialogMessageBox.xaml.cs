@@ -13,7 +13,7 @@ namespace PetDesktopApp.Control.gardelor.LZViews
     /// <summary>
     /// GardeLorDialogMessageBox.xaml 的交互逻辑
     /// </summary>
-    public partial class GardeLorDialogMessageBox : PetDesktopApp.Views.DialogWindow
+    public partial class GardeLorDialogMessageBox : PetDesktopApp.Control.DialogWindow
     {
         /// <summary>
         /// 点击的按钮时的返回值

@@ -4,7 +4,7 @@ using PetDesktopApp.Helper.Log;
 using Newtonsoft.Json.Linq;
 using System.Text.Json;
 using PetDesktopApp.Helper.EventBus;
-using PetDesktopApp.Helper.Chat.VolcMessageResponse;
+using static PetDesktopApp.Helper.Chat.VolcMessageResponse;
 using Prism.Ioc;
 using System.Windows;
 using Prism.Events;

@@ -20,6 +20,13 @@ namespace PetDesktopApp.Domain.Business.Notification
     }
 
     /// <summary>
+    /// 主动发起通知的一方
+    /// </summary>
+    public interface INotificationActiveNotifier
+    {
+    }
+
+    /// <summary>
     /// 一条通知的展示窗口
     /// </summary>
     public interface INotificationPresenter

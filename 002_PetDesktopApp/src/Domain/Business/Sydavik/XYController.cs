@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Business.UserProfileManage;
 using PetDesktopApp.Domain.Business.Gardelor;
 using PetDesktopApp.Domain.Model;
-using PetDesktopApp.Domain.Utilitys;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.EventBus;

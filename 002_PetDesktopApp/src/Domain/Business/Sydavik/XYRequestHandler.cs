@@ -2,28 +2,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Business.Gardelor;
 using PetDesktopApp.Domain.Business.UserProfileManage;
-using PetDesktopApp.Domain.Model.Arrangement;
-using PetDesktopApp.Domain.Model.VirtualCharactorStore;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Helper.Configuration;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.VirtualCharactorStore;
 using PetDesktopApp.ViewModels.Set;
 using PetDesktopApp.ViewModels.VirtualCharactorStore;
 using PetDesktopApp.Views.Set;
-using PetService.Http.Arrangement;
-using PetService.Http.AuthSession;
-using PetService.Http.Charater;
-using PetService.Http.Charater.Figure;
-using PetService.Http.Engine;
 using PetService.Http.Login;
-using PetService.Http.MotionConfig;
-using PetService.Http.Resource.OSS;
-using PetService.Http.Tutorial;
-using PetService.Http.VersionCheck;
-using PetService.Http.WhatsNew;
-using RestSharp;
 using Sentry;
 using System;
 using System.Collections.Generic;
@@ -38,9 +23,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Windows;
 using static PetDesktopApp.Domain.Model.Global;
-using static PetDesktopApp.Helper.ChromeManager;
-using static PetDesktopApp.Helper.ConcurrencyExecutor;
-using static PetDesktopApp.Helper.VirtualCharactorStore.WebViewSender;
 using static PetDesktopApp.Views.Set.BlankSetFrame;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 
@@ -162,7 +144,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                BlankSetFrame.OpenCharacterPage();
+                BlankSetFrame.OpenCharacterPage(null);
             });
         }
 
@@ -178,7 +160,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
                 {
                     Application.Current.Dispatcher.BeginInvoke(() =>
                     {
-                        BlankSetFrame.OpenCharacterPage();
+                        BlankSetFrame.OpenCharacterPage(null);
                     });
                     return;
                 }

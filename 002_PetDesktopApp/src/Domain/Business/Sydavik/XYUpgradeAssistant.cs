@@ -1,20 +1,12 @@
 using Newtonsoft.Json.Linq;
 using PetClient.Helper;
-using PetDesktopApp.Domain.Model.Arrangement;
-using PetDesktopApp.Domain.Model.MusicCommonwealth;
-using PetDesktopApp.Domain.Model.PointOfUse;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Helper.Configuration;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.Log;
-using PetDesktopApp.Helper.Phta;
-using PetDesktopApp.Helper.PointOfUse;
 using PetDesktopApp.Helper.Volc.data;
-using PetDesktopApp.Helper.WebViewMsgHandle;
 using PetDesktopApp.ViewModels.Set;
 using PetDesktopApp.ViewModels.VirtualCharactorStore;
 using PetDesktopApp.Views.Set;
-using PetService.Http.Resource.OSS;
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -25,10 +17,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using static PetDesktopApp.Domain.Model.Global;
-using static PetDesktopApp.Helper.ChromeManager;
-using static PetDesktopApp.Helper.ConcurrencyExecutor;
 using static PetDesktopApp.Helper.Volc.data.VolcEvents;
-using static PetDesktopApp.Helper.WebViewMsgHandle.JsCallCEnum;
 using static PetDesktopApp.Views.Set.BlankSetFrame;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 
@@ -69,7 +58,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
                     var upgradeVersionPackagePath = GetUpgradePackagePath();
                     if (newVersonRecord == null) return;
                     //当前版本不低于服务端版本--跳过处理
-                    if (new Version(Global.Version) >= new Version(newVersonRecord.Verson)) return;
+                    if (new Version(Domain.Model.Global.Version) >= new Version(newVersonRecord.Verson)) return;
                     //查看是否已经下载升级文件，并是否与服务端此时版本一致，如果非一致性版本需要重新下载并检查MD5
                     var configFile = Path.Combine(PetClient.Helper.FileHelper.DataPath, "../brinoro_config.json");
                     if (File.Exists(configFile))
@@ -86,7 +75,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
                     }
                     //下载升级包
                     var downloadFile = GetUpgradePackagePath();
-                    var (errorCode, msg) = await CommonHelper.DonwnloadAsync(null, newVersonRecord.DownloadUrl, downloadFile);
+                    var (errorCode, msg) = await CommonHelper.DonwnloadAsync(null, newVersonRecord.DownloadUrl, downloadFile, null);
                     if (errorCode == 0 && MD5Helper.CalculateFileMD5(downloadFile) == newVersonRecord.Verson)//检查MD5一致性
                     {
                         //解压到Program目录

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using PetDesktopApp.Domain.Model;
 using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.ActivityMonitor;
-using PetDesktopApp.Helper.Configuration;
 using PetDesktopApp.Helper.DataReport;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.Helper.Log;
@@ -85,7 +84,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
         {
             switch (status)
             {
-                case SystemPowerStatus.Monitoroff:
+                case Helper.EventBus.SystemPowerStatus.Monitoroff:
                     _cts30MinContinuousOnline?.Cancel();
                     _cts30MinContinuousOnline = null;
                     break;
@@ -102,22 +101,22 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
             {
                 DataReporter.TrackEvent("UserAppLaunchByDayInteractive", new()
                 {
-                    { "LoginStatus", string.IsNullOrEmpty(Token) ? "Logout" : "Login" }
+                    { "LoginStatus", string.IsNullOrEmpty(Global.Token) ? "Logout" : "Login" }
                 });
 
                 VolcDataRequestManager.Instance.Post(VolcEvents.UserAppLaunchByDayInteractive, new JObject()
                 {
-                    ["LoginStatus"] = string.IsNullOrEmpty(Token) ? "Logout" : "Login"
+                    ["LoginStatus"] = string.IsNullOrEmpty(Global.Token) ? "Logout" : "Login"
                 });
 
             }
             else
             {
                 DataReporter.TrackEvent("UserAppLaunchByDayBackground",
-                                        new() { { "LoginStatus", string.IsNullOrEmpty(Token) ? "Logout" : "Login" } });
+                                        new() { { "LoginStatus", string.IsNullOrEmpty(Global.Token) ? "Logout" : "Login" } });
                 VolcDataRequestManager.Instance.Post(VolcEvents.UserAppLaunchByDayBackground, new JObject()
                 {
-                    ["LoginStatus"] = string.IsNullOrEmpty(Token) ? "Logout" : "Login"
+                    ["LoginStatus"] = string.IsNullOrEmpty(Global.Token) ? "Logout" : "Login"
                 });
             }
         }
@@ -133,7 +132,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
                                  .GetEvent<CrossDayActiveEvent>()
                                  .Publish();
 
-            if (!string.IsNullOrEmpty(Token))
+            if (!string.IsNullOrEmpty(Global.Token))
             {
                 StartUserContinuousOnline30MinsTrack();
             }
@@ -211,7 +210,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
         /// </summary>
         private async void InteractionActiveMonitor()
         {
-            if (string.IsNullOrEmpty(Token)) return;
+            if (string.IsNullOrEmpty(Global.Token)) return;
             var idleTime = GetIdleTime();
             PetService.Http.HttpBaseResponse<PetService.Http.Activity.NullResponse> result = null;
             if (idleTime >= Convert.ToUInt32(TimeSpan.FromMinutes(InteractionActiveIntervalMins).TotalMilliseconds)

@@ -1,6 +1,5 @@
 using FluentValidation;
 using PetDesktopApp.Assets.LanguageSourse;
-using PetDesktopApp.Domain.Model.API.Response;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,0 +1,48 @@
+using PetDesktopApp.Helper.EventBus;
+using PetDesktopApp.Helper.ServerPush;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Unity;
+using Xunit;
+
+namespace Program.Tests;
+
+[Collection("container")]
+public class ServerPushTests
+{
+    private readonly EventAggregator events = new();
+
+    public ServerPushTests()
+    {
+        var container = new UnityContainerExtension();
+        container.RegisterInstance<IEventAggregator>(events);
+        ContainerLocator.Container = container;
+    }
+
+    private const string PayInfo = "\"pay_info\":{\"pay_mode\":\"wx\",\"amount\":\"6\",\"currency\":\"CNY\",\"pay_amount\":\"6\",\"pay_currency\":\"CNY\",\"pay_from\":\"shop\",\"platform\":\"windows\"}";
+
+    [Fact]
+    public void Game_cv_event_hands_on_the_message()
+    {
+        string got = null;
+        events.GetEvent<GameCvEvent>().Subscribe(m => got = m);
+        const string msg = "{\"cmd\":\"game_cv_event\",\"payload\":{\"cv_id\":2}}";
+
+        ServerPusher.OnServerMessagePush(msg, false);
+
+        Assert.Equal(msg, got);
+    }
+
+    [Fact]
+    public void Malformed_message_publishes_nothing()
+    {
+        int count = 0;
+        events.GetEvent<GameCvEvent>().Subscribe(_ => count++);
+        events.GetEvent<PaySuccessMsg>().Subscribe(_ => count++);
+
+        ServerPusher.OnServerMessagePush("{\"cmd\":\"game_cv_event\"", false);
+        ServerPusher.OnServerMessagePush("{\"cmd\":\"pay_success\",\"payload\":{\"order_type\":\"one\"}}", false);
+
+        Assert.Equal(0, count);
+    }
+}

@@ -1,0 +1,76 @@
+using PetDesktopApp.Assets.LanguageSourse;
+using PetDesktopApp.Domain.Model;
+using PetDesktopApp.Helper;
+using PetDesktopApp.Helper.EventBus;
+using PetDesktopApp.ViewModels.Set;
+using Prism.Events;
+using Xunit;
+using Config = PetDesktopApp.Domain.Model.Config;
+using static PetDesktopApp.ViewModels.Set.SetViewModel;
+
+namespace Program.Tests;
+
+public class SetViewModelTests
+{
+    private class Provider(Config config) : IConfigReaderProvider
+    {
+        public IConfigReader GetConfig() => config;
+    }
+
+    private static EventAggregator Events()
+    {
+        // UIThread subscribers then run at once on the publishing thread
+        SynchronizationContext.SetSynchronizationContext(null);
+        return new EventAggregator();
+    }
+
+    [Fact]
+    public void Saving_a_switch_writes_the_config_and_publishes_it()
+    {
+        var config = new Config();
+        var ea = Events();
+        bool? topmost = null;
+        ScreenshotSetChangeArg screenshot = null;
+        ea.GetEvent<CharactorTopMostChangeEvent>().Subscribe(v => topmost = v);
+        ea.GetEvent<ScreenshotSetChange>().Subscribe(a => screenshot = a);
+        var vm = new SetViewModel(null, ea, new Provider(config));
+
+        vm.IsCharactorTopmost = true;
+        ea.GetEvent<ScreenshotSetChange>().Publish(new ScreenshotSetChangeArg { Value = true });
+
+        Assert.True(config.IsCharactorTopmost);
+        Assert.True(topmost);
+        Assert.True(config.Screenshot);
+        Assert.True(screenshot is { Value: true, IsOnlyNotifySetHasChanged: true });
+    }
+
+    [Theory]
+    [InlineData("ja", "ja")]
+    [InlineData(null, "zh-CN")]
+    public void LoadLanguageSet_uses_the_saved_ui_language_else_the_area_default(string? saved, string culture)
+    {
+        var ea = Events();
+        int changed = 0;
+        ea.GetEvent<LanguageChanged>().Subscribe(() => changed++);
+
+        new SetViewModel(null, ea, new Provider(new Config { UILanguage = saved })).LoadLanguageSet();
+
+        Assert.Equal((culture, 1), (Language.Culture.Name, changed));
+        Language.Culture = null;
+    }
+
+    [Fact]
+    public void Changing_the_phone_verifies_the_bound_one_first_and_sets_a_new_one_directly()
+    {
+        var vm = new SetViewModel(null, Events(), new Provider(new Config())) { RealPhone = "13800001234", HasPassword = true };
+
+        var (dialog, info) = vm.AccountDialog(VerifyTypeNum.PhoneType);
+        Assert.Equal((DialogType.VerifyAccountPage, VerifyTypeNum.PhoneType, "138****1234", true), (dialog, info.VerifyTypeInfo, info.PhoneInfo, info.PasswordInfo));
+
+        vm.RealPhone = null;
+        Assert.Equal(DialogType.UpdateAccountPage, vm.AccountDialog(VerifyTypeNum.PhoneType).Item1);
+
+        vm.HasPassword = false;
+        Assert.Null(vm.AccountDialog(VerifyTypeNum.AccountDeletionType).Item2);
+    }
+}
