@@ -746,6 +746,8 @@ namespace PetDesktopApp
         {
             containerRegistry.RegisterForNavigation<PhoneLogin>("PhoneLogin");
             containerRegistry.RegisterForNavigation<UsernameLogin>("UsernameLogin");
+            containerRegistry.RegisterForNavigation<JpEmailLogin>("JpEmailLogin");
+            containerRegistry.RegisterForNavigation<JpUsernameLogin>("JpUsernameLogin");
         }
     }
 }

@@ -1,3 +1,5 @@
+using PetDesktopApp.Helper.Attribute;
+
 namespace PetDesktopApp.ViewModels.Login
 {
     /// <summary>
@@ -5,9 +7,13 @@ namespace PetDesktopApp.ViewModels.Login
     /// </summary>
     public enum LoginType
     {
+        [PrismRegionNavigate("PhoneLogin")]
         ByPhone,
+        [PrismRegionNavigate("UsernameLogin")]
         ByAccount,
+        [PrismRegionNavigate("JpEmailLogin")]
         ByEmail,
+        [PrismRegionNavigate("JpUsernameLogin")]
         ByJpUsername
     }
 
