@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using System.Text;
 
 namespace PetDesktopApp.Helper
 {
@@ -24,7 +23,7 @@ namespace PetDesktopApp.Helper
 
         public static string CalculateStringMd5(string text)
         {
-            return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes(text)));
+            return CryptographyHelper.GetMd5Hash(text);
         }
     }
 }
