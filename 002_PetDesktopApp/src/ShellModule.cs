@@ -195,7 +195,7 @@ namespace PetDesktopApp
                     upgradeDialog.DataContext = vm;
 
                     return upgradeDialog;
-                });
+                }, true);
             });
 
 

@@ -579,6 +579,7 @@ namespace PetDesktopApp.ViewModels
             _dailyCheckInTaskNotifier = new DailyCheckInTaskNotifier(SingletonBase<NotificationDispatcher>.Instance);
             _conversionBackReporter = new ConversionBackReporter();
             _backgroundWorkManager = new BackgroundWorkManager(setviewmodel.Screenshot);
+            _ = SingletonBase<Domain.Business.StartupPopupWindowDispatch.StartupPopupWindowDispatcher>.Instance;
             _setviewmodel = setviewmodel;
             _setviewmodel.AoiceTipChanged += HandleUILanChanged;
             SetApiConfig();
@@ -985,6 +986,8 @@ namespace PetDesktopApp.ViewModels
                     var gameInitInfo = await GameEnterAndWatch.GetGameInitInfo();
                     ContinuousWorker<ScreenshotManager>.Instance.NeedScreenListInit(gameInitInfo);
                     GameEnterExitWatcher.NeedPolicingListInit(gameInitInfo);
+                    var gameProcesses = gameInitInfo?.Select(g => Path.GetFileNameWithoutExtension((string)g["process_name"])).OfType<string>().Distinct() ?? Enumerable.Empty<string>();
+                    Helper.FocusAnalysis.FocusAnalysisHelper.Instance.StartAsync(gameProcesses.ToDictionary(p => p, p => p));
                 });
             }
             catch (Exception e)
