@@ -71,10 +71,10 @@ public static class ImageBehavior
         BitmapDecoder decoder;
         if (bitmap.UriSource != null)
         {
-            var uri = bitmap.UriSource.IsAbsoluteUri || bitmap.BaseUri == null ? bitmap.UriSource : new Uri(bitmap.BaseUri, bitmap.UriSource);
+            var uri = bitmap.UriSource.IsAbsoluteUri ? bitmap.UriSource : new Uri(bitmap.BaseUri ?? new Uri("pack://application:,,,/"), bitmap.UriSource);
             decoder = BitmapDecoder.Create(uri, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
         }
-        else if (bitmap.StreamSource != null)
+        else if (bitmap.StreamSource != null && bitmap.StreamSource.CanSeek)
         {
             bitmap.StreamSource.Position = 0;
             decoder = BitmapDecoder.Create(bitmap.StreamSource, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
