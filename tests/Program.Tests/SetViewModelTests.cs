@@ -10,6 +10,7 @@ using static PetDesktopApp.ViewModels.Set.SetViewModel;
 
 namespace Program.Tests;
 
+[Collection("http")]
 public class SetViewModelTests
 {
     private class Provider(Config config) : IConfigReaderProvider
@@ -72,5 +73,23 @@ public class SetViewModelTests
 
         vm.HasPassword = false;
         Assert.Null(vm.AccountDialog(VerifyTypeNum.AccountDeletionType).Item2);
+    }
+
+    [Fact]
+    public async Task Redeeming_a_code_posts_it_then_refreshes_the_user_and_tells_the_result()
+    {
+        using var server = new LoopbackServer().Reply("{\"code\":0,\"msg\":\"redeemed\",\"data\":{}}");
+        var ea = Events();
+        var toast = new TaskCompletionSource<string>();
+        int updates = 0;
+        ea.GetEvent<UpdateUserInfo>().Subscribe(() => updates++);
+        ea.GetEvent<ToastMessageEvent>().Subscribe(a => toast.TrySetResult(a.Message));
+        var vm = new SetViewModel(null, ea, new Provider(new Config())) { RedemptionCode = " ABC123 " };
+
+        ((System.Windows.Input.ICommand)vm.RedeemCmd).Execute(null);
+
+        Assert.Equal("redeemed", await toast.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        Assert.Equal(("POST", PetService.Http.Setting.SettingHttpUrl.RedeemCodeAPI, "{\"code\":\"ABC123\"}"), (server.Requests[0].Method, server.Requests[0].Path, server.Requests[0].Body));
+        Assert.Equal((1, ""), (updates, vm.RedemptionCode));
     }
 }

@@ -5,6 +5,7 @@ namespace PetService.Http.Setting
     /// </summary>
     public static class SettingHttpUrl
     {
+        public const string RedeemCodeAPI = "/api/v1/user/redeem_code";
         public const string VerifyPhoneCodeAPI = "/api/v1/verify/phone_code";
         public const string VerifyEmailCodeAPI = "/api/v1/verify/email_code";
         public const string VerifyUserPhoneCodeAPI = "/api/v1/user/verify/phone_code";

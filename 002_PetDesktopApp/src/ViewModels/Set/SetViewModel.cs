@@ -149,6 +149,7 @@ public class SetViewModel : BindableBase
         UserBirDateSetCmd = new DelegateCommand(() => ModalDialogManager.ShowDialog(DialogType.UserBirDateSetPopup, new WndAddStringInfoClass { StringInfo = Birthday, Parentwnd = SetWnd() }));
         PrivacyModeSwitchCmd = new DelegateCommand(SwitchPrivacyMode);
         SignOutCmd = new DelegateCommand(SignOut);
+        RedeemCmd = new DelegateCommand(Redeem);
         RegisterEvents();
     }
 
@@ -811,6 +812,10 @@ public class SetViewModel : BindableBase
     public DelegateCommand UserBirDateSetCmd { get; }
     public DelegateCommand PrivacyModeSwitchCmd { get; }
     public DelegateCommand SignOutCmd { get; }
+    public DelegateCommand RedeemCmd { get; }
+
+    private string _redemptionCode;
+    public string RedemptionCode { get => _redemptionCode; set => SetProperty(ref _redemptionCode, value); }
 
     /// <summary>
     /// 账号页用到的用户信息字段(/api/v1/user/info)
@@ -955,6 +960,24 @@ public class SetViewModel : BindableBase
         {
             DialogMessageBox.Show(Language.BindingFailed + ":" + info.ErrorMessage);
         }
+    }
+
+    /// <summary>
+    /// 兑换码兑换, 成功后刷新用户信息
+    /// </summary>
+    private async void Redeem()
+    {
+        if (string.IsNullOrWhiteSpace(RedemptionCode))
+        {
+            return;
+        }
+        var res = await RedeemCodeRequest.Redeem(RedemptionCode.Trim());
+        if (res.ErrorCode == 0)
+        {
+            RedemptionCode = string.Empty;
+            _ea?.GetEvent<UpdateUserInfo>().Publish();
+        }
+        _ea?.GetEvent<ToastMessageEvent>().Publish(new ToastMessageArg { Message = res.ErrorMessage });
     }
 
     private void SignOut()
