@@ -812,6 +812,12 @@ public class SetViewModel : BindableBase
     public DelegateCommand UserBirDateSetCmd { get; }
     public DelegateCommand PrivacyModeSwitchCmd { get; }
     public DelegateCommand SignOutCmd { get; }
+    /// <summary>
+    /// 联系我们的邮箱: 国内与国际区域不同
+    /// </summary>
+    public string ContectUsEmail => PetDesktopApp.Helper.Config.AREA == "cn" ? Language.InternalEmail : Language.AbroadEmail;
+    public Uri ContectUsMailto => new("mailto:" + ContectUsEmail);
+
     public DelegateCommand RedeemCmd { get; }
 
     private string _redemptionCode;
