@@ -1,5 +1,7 @@
 using PetDesktopApp.Helper.EventBus;
+using System.Text.Json;
 using PetDesktopApp.Helper.ServerPush;
+using PetService.Http.Setting;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Unity;
@@ -44,5 +46,17 @@ public class ServerPushTests
         ServerPusher.OnServerMessagePush("{\"cmd\":\"pay_success\",\"payload\":{\"order_type\":\"one\"}}", false);
 
         Assert.Equal(0, count);
+    }
+
+    [Fact]
+    public void Pay_success_goods_parse_as_rewards_with_their_pictures()
+    {
+        // the shape ServerPusher hands on for pay_success: [{"type": 1, "goods": [...]}]
+        const string json = "[{\"type\":1,\"goods\":[{\"item_type\":1,\"item_name\":\"Gem\",\"item_img\":\"https://img.test/gem.png\",\"number\":3}]}]";
+
+        var reward = Assert.Single(JsonSerializer.Deserialize<List<GetRewardInfo>>(json));
+
+        Assert.Equal(1, reward.RewardType);
+        Assert.Equal("https://img.test/gem.png", Assert.Single(reward.GoodsList).PicUrl);
     }
 }

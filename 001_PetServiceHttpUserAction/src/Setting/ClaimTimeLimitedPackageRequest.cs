@@ -30,10 +30,10 @@ namespace PetService.Http.Setting
     /// </summary>
     public class GetRewardInfo
     {
-        [JsonPropertyName("reward_type")]
+        [JsonPropertyName("type")]
         public int RewardType { get; set; }
 
-        [JsonPropertyName("goods_list")]
+        [JsonPropertyName("goods")]
         public List<GoodsTypeInfo> GoodsList { get; set; }
 
         [JsonPropertyName("related_goods_list")]
@@ -93,7 +93,7 @@ namespace PetService.Http.Setting
         [JsonPropertyName("item_name")]
         public string ItemName { get; set; }
 
-        [JsonPropertyName("pic_url")]
+        [JsonPropertyName("item_img")]
         public string PicUrl { get; set; }
 
         [JsonPropertyName("item_level")]

@@ -45,7 +45,7 @@ public class StartupPopupWindowDispatcher : SingletonBase<StartupPopupWindowDisp
 
             //用于steam销售的用户引导流程
             ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<ChracterLoadedEvent>().Subscribe(
-            OnCharacterLoaded, ThreadOption.BackgroundThread);
+            OnCharacterLoaded, ThreadOption.UIThread);
         }
     }
 

@@ -76,7 +76,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
                     //下载升级包
                     var downloadFile = GetUpgradePackagePath();
                     var (errorCode, msg) = await CommonHelper.DonwnloadAsync(null, newVersonRecord.DownloadUrl, downloadFile, null);
-                    if (errorCode == 0 && MD5Helper.CalculateFileMD5(downloadFile) == newVersonRecord.Verson)//检查MD5一致性
+                    if (errorCode == 0 && MD5Helper.CalculateFileMD5(downloadFile) == newVersonRecord.Md5Sign)//检查MD5一致性
                     {
                         //解压到Program目录
                         var unziPath = Path.Combine(PetClient.Helper.FileHelper.DataPath, $"../Program", newVersonRecord.Verson);

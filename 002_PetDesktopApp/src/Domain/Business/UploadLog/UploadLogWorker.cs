@@ -55,7 +55,7 @@ public class UploadLogWorker : ContinuousWorker<UploadLogWorker>
 
             using (MemoryStream requestContent = new MemoryStream(binaryData))
             {
-                await TosHelper.Instance.UploadAsync($"client/logs/{Config.AREA}/{Global.UserId}/{DeviceIdHelper.NativeDeviceId.Value}/{DateTime.Now.ToString("yyyy-MM-dd")}.log", requestContent, new CancellationTokenSource(10000).Token, 3);
+                await TosHelper.Instance.UploadAsync($"client/logs/{Config.AREA}/{Global.UserId}/{DeviceIdHelper.NativeDeviceId.Value}/{timeFile}", requestContent, new CancellationTokenSource(10000).Token, 3);
             }
         }
         catch (Exception ex)

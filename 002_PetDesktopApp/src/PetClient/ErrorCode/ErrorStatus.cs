@@ -1,7 +1,0 @@
-namespace PetClient.ErrorCode
-{
-    public enum ErrorStatus
-    {
-        OK,
-    }
-}
