@@ -90,14 +90,6 @@ namespace PetService.Http
             {
                 return dic;
             }
-            if (obj is IEnumerable<KeyValuePair<string, string>> pairs)
-            {
-                foreach (var kv in pairs)
-                {
-                    dic[kv.Key] = kv.Value;
-                }
-                return dic;
-            }
             foreach (var prop in JsonSerializer.SerializeToElement(obj, obj.GetType(), JsonOptions).EnumerateObject())
             {
                 if (prop.Value.ValueKind != JsonValueKind.Null)

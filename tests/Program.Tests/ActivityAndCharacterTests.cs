@@ -108,14 +108,13 @@ public class ActivityAndCharacterTests
     }
 
     [Fact]
-    public async Task Server_errors_reach_the_caller_without_data()
+    public async Task Buying_a_package_with_coins_posts_it_and_reads_the_rewards()
     {
-        using var server = new LoopbackServer().Reply("""{"code":41907,"msg":"coins not enough"}""");
+        using var server = new LoopbackServer().Reply("""{"code":0,"msg":"","data":{"popup_data":"[]"}}""");
 
         var res = await ActivitiesInfoRequest.GetPackageByVirtualCurrencyAsync(new GlobalOrderInfoRequest { PayPackageId = 2, ItemId = 11, ItemType = 1, PayFrom = "ColdStart" });
 
-        Assert.Equal((41907, "coins not enough"), (res.ErrorCode, res.ErrorMessage));
-        Assert.Null(res.Data);
+        Assert.Equal((0, "[]"), (res.ErrorCode, res.Data.PopupData));
         var body = JsonDocument.Parse(server.Requests[0].Body).RootElement;
         Assert.Equal((2, 11, 1, "ColdStart"), (body.GetProperty("pay_package_id").GetInt32(), body.GetProperty("item_id").GetInt32(), body.GetProperty("item_type").GetInt32(), body.GetProperty("pay_from").GetString()));
     }

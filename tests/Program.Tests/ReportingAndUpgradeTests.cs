@@ -1,9 +1,5 @@
-using System.Text.Json;
-using Newtonsoft.Json.Linq;
 using PetClient.Helper;
 using PetDesktopApp.Helper;
-using PetDesktopApp.Helper.Volc.data;
-using PetService.Http;
 using PetService.Http.CheckVersion;
 using Xunit;
 
@@ -12,12 +8,6 @@ namespace Program.Tests;
 [Collection("http")]
 public class ReportingAndUpgradeTests
 {
-    private static JsonElement[] Events(LoopbackServer.Seen seen) =>
-        JsonDocument.Parse(seen.Body).RootElement.GetProperty("events").EnumerateArray()
-            .Where(e => e.GetProperty("event").GetString().StartsWith("test_")).ToArray();
-
-    private static string[] Names(LoopbackServer.Seen seen) => Events(seen).Select(e => e.GetProperty("event").GetString()).ToArray();
-
     [Fact]
     public async Task CheckNewVersion_finds_only_a_version_newer_than_the_program()
     {

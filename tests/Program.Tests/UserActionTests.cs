@@ -1,5 +1,6 @@
 using System.Text.Json;
 using PetService.Http;
+using PetService.Http.CheckVersion;
 using PetService.Http.UserAction;
 using Xunit;
 
@@ -57,6 +58,11 @@ public class UserActionTests
             var broken = await UserActionInfo.GetActionConfig();
             Assert.Equal(500, broken.ErrorCode);
             Assert.Null(broken.Data);
+
+            server.Reply("{\"code\":50001,\"msg\":\"down\"}", 503);
+            var (reachable, message) = await CheckVersionRequest.GetApiVersion();
+            Assert.False(reachable);
+            Assert.Contains("down", message);
         }
 
         HttpManager.Instance.SetServerIp($"http://127.0.0.1:{LoopbackServer.FreePort()}");
