@@ -1,4 +1,5 @@
 // Stand-in for the Prism package (Prism.Regions): not the real library.
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Ioc;
@@ -27,6 +28,9 @@ public class RegionManager : IRegionManager
                 }
             }));
 
+    /// <summary>Views already created in each region, by navigation name: navigating back activates the same view.</summary>
+    private static readonly ConditionalWeakTable<ContentControl, Dictionary<string, object>> RegionViews = new();
+
     private DependencyObject _host;
 
     public static string GetRegionName(DependencyObject element) => (string)element.GetValue(RegionNameProperty);
@@ -45,7 +49,12 @@ public class RegionManager : IRegionManager
         var region = roots.Select(r => Find(r, regionName)).FirstOrDefault(c => c != null);
         if (region != null)
         {
-            region.Content = ContainerLocator.Container.Resolve(typeof(object), target);
+            var views = RegionViews.GetOrCreateValue(region);
+            if (!views.TryGetValue(target, out var view))
+            {
+                views[target] = view = ContainerLocator.Container.Resolve(typeof(object), target);
+            }
+            region.Content = view;
         }
     }
 

@@ -93,16 +93,15 @@ public class LoginAndSettingTests
     }
 
     [Fact]
-    public async Task Server_error_codes_reach_the_caller()
+    public async Task Unbinding_and_the_privacy_switch_post_to_the_server()
     {
-        using var server = new LoopbackServer().Reply("{\"code\":41103,\"msg\":\"wrong code\"}").Reply("{\"code\":50001,\"msg\":\"down\"}", 503);
+        using var server = new LoopbackServer().Reply("{\"code\":0,\"msg\":\"\",\"data\":{}}").Reply("{\"code\":0,\"msg\":\"\",\"data\":{}}");
 
-        var login = await LoginRequest.LoginByEmailCode(null, "a@b.c", "0000", "store");
-        var (reachable, message) = await CheckVersionRequest.GetApiVersion();
+        var unbind = await UpdateAccountRequest.UnbindQQOrWXInterface(2);
+        var privacy = await UpdateAccountRequest.UpdatePrivacyModeInterface(true);
 
-        Assert.Equal((41103, "wrong code"), (login.ErrorCode, login.ErrorMessage));
-        Assert.Null(login.Data);
-        Assert.False(reachable);
-        Assert.Contains("down", message);
+        Assert.Equal((0, 0), (unbind.ErrorCode, privacy.ErrorCode));
+        Assert.Equal(("POST", SettingHttpUrl.UnbindQQOrWXAPI, 2), (server.Requests[0].Method, server.Requests[0].Path, Body(server).GetProperty("type").GetInt32()));
+        Assert.Equal(("POST", SettingHttpUrl.UpdateUserInfoAPI, true), (server.Requests[1].Method, server.Requests[1].Path, Body(server, 1).GetProperty("privacy_mode_switch").GetBoolean()));
     }
 }

@@ -78,6 +78,30 @@ namespace PetService.Http.Login
 
             [JsonPropertyName("privacy_mode_switch")]
             public bool PrivacyModeSwitch { get; set; }
+
+            [JsonPropertyName("phone")]
+            public string Phone { get; set; }
+
+            [JsonPropertyName("email")]
+            public string Email { get; set; }
+
+            [JsonPropertyName("sex")]
+            public int? Sex { get; set; }
+
+            [JsonPropertyName("birthday")]
+            public string Birthday { get; set; }
+
+            [JsonPropertyName("has_password")]
+            public bool HasPassword { get; set; }
+
+            [JsonPropertyName("has_privacy_password")]
+            public bool HasPrivacyPassword { get; set; }
+
+            [JsonPropertyName("is_wx_bind")]
+            public bool IsWXBind { get; set; }
+
+            [JsonPropertyName("is_qq_bind")]
+            public bool IsQQBind { get; set; }
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace PetService.Http.Setting
     }
 
     /// <summary>
-    /// 修改账号信息: 用户名、性别、生日、手机、邮箱
+    /// 修改账号信息: 用户名、性别、生日、手机、邮箱、隐私模式; 解绑三方账号
     /// </summary>
     public class UpdateAccountRequest
     {
@@ -93,6 +93,19 @@ namespace PetService.Http.Setting
         public static Task<HttpBaseResponse<UpdateResponse>> UpdateUserBirDateInterface(string birthday)
         {
             return HttpManager.Instance.PostAsync<UpdateResponse>(SettingHttpUrl.UpdateUserInfoAPI, new { birthday }, null);
+        }
+
+        public static Task<HttpBaseResponse<UpdateResponse>> UpdatePrivacyModeInterface(bool privacyModeSwitch)
+        {
+            return HttpManager.Instance.PostAsync<UpdateResponse>(SettingHttpUrl.UpdateUserInfoAPI, new { privacy_mode_switch = privacyModeSwitch }, null);
+        }
+
+        /// <summary>
+        /// type: 1 QQ, 2 微信
+        /// </summary>
+        public static Task<HttpBaseResponse<UpdateResponse>> UnbindQQOrWXInterface(int type)
+        {
+            return HttpManager.Instance.PostAsync<UpdateResponse>(SettingHttpUrl.UnbindQQOrWXAPI, new { type }, null);
         }
 
         public static Task<HttpBaseResponse<UpdateResponse>> UpdatePhoneInterface(string phone, string verifyToken, string verifyCode)

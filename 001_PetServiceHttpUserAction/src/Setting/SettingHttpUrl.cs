@@ -18,6 +18,7 @@ namespace PetService.Http.Setting
         public const string UpdateUserInfoAPI = "/api/v1/user/info/update";
         public const string UpdatePhoneAPI = "/api/v1/user/phone";
         public const string UpdateEmailAPI = "/api/v1/user/email";
+        public const string UnbindQQOrWXAPI = "/api/v1/oauth/unbind";
         public const string AccountDeleteByConditionsAPI = "/api/v1/user/delete_by_conditions";
         public const string LanguageListAPI = "/api/v1/setting/character_language";
         public const string ClaimTimeLimitedPackageAPI = "/api/v1/activity/time_limited_package/claim";

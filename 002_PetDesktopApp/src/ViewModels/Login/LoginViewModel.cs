@@ -729,10 +729,16 @@ namespace PetDesktopApp.ViewModels.Login
         }
 
 
-        private void ShowRegister(Window wnd)
+        private async void ShowRegister(Window wnd)
         {
             wnd.Close();
-            ModalDialogManager.ShowDialog(DialogType.Regist);
+            var registered = (ModalDialogManager.ShowDialog(DialogType.Regist) as RegisterViewModel)?.Registered;
+            // 注册成功, 或关闭注册窗口后在重新打开的登录窗口登录成功
+            LoginSucceedToCloseLoginWnd = !string.IsNullOrEmpty(Global.Token);
+            if (registered != null)
+            {
+                await OnLoginSucess(registered.AccessToken, registered.RefreshToken, "register", true);
+            }
         }
 
         private void NavigateToConreteLogin(string region)

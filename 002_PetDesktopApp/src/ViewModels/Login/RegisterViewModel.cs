@@ -165,6 +165,11 @@ namespace PetDesktopApp.ViewModels.Login
 
         public ICommand SendVerificationCodeCmd { get; private set; }
 
+        /// <summary>
+        /// 注册成功的回复, 登录窗口据此走登录成功流程
+        /// </summary>
+        public Response Registered { get; private set; }
+
 
         public RegisterViewModel()
         {
@@ -313,6 +318,7 @@ namespace PetDesktopApp.ViewModels.Login
                 var msg = $"获取用户信息失败:{userInfoResp?.ErrorCode},{userInfoResp?.ErrorMessage}";
                 LogUtil.LogError(new Exception(msg), msg);
             }
+            Registered = response.Data;
             // 退出窗口
             wnd?.Close();
         }

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using System.Text.Json.Serialization;
 using Microsoft.Win32;
 using NAudio.CoreAudioApi;
 using PetClient.Helper;
@@ -147,6 +146,7 @@ public class SetViewModel : BindableBase
         UpdateAccountCmd = new DelegateCommand<string>(ChangeAccount);
         UserSexSetCmd = new DelegateCommand(() => ModalDialogManager.ShowDialog(DialogType.UserSexSetPopup, new WndAddStringInfoClass { StringInfo = Sex, Parentwnd = SetWnd() }));
         UserBirDateSetCmd = new DelegateCommand(() => ModalDialogManager.ShowDialog(DialogType.UserBirDateSetPopup, new WndAddStringInfoClass { StringInfo = Birthday, Parentwnd = SetWnd() }));
+        UnbindCmd = new DelegateCommand<string>(Unbind);
         PrivacyModeSwitchCmd = new DelegateCommand(SwitchPrivacyMode);
         SignOutCmd = new DelegateCommand(SignOut);
         RedeemCmd = new DelegateCommand(Redeem);
@@ -340,17 +340,6 @@ public class SetViewModel : BindableBase
     /// </summary>
     public event Action AoiceTipChanged;
 
-    /// <summary>
-    /// 可选界面语言: 区域名 -> 显示文字
-    /// </summary>
-    public Dictionary<string, string> UILanguages => new()
-    {
-        ["zh-CN"] = Language.chinese_simplified,
-        ["zh-Hant"] = Language.chinese_hant,
-        ["en"] = Language.English,
-        ["ja"] = Language.japanese
-    };
-
     public string UILanguage
     {
         get => string.IsNullOrEmpty(SysConfig.UILanguage) ? DefaultUILanguage() : SysConfig.UILanguage;
@@ -378,7 +367,6 @@ public class SetViewModel : BindableBase
             RenameNavigationItems(_navigationItems);
         }
         RaisePropertyChanged(nameof(UILanguage));
-        RaisePropertyChanged(nameof(UILanguages));
         _ea?.GetEvent<LanguageChanged>().Publish();
         AoiceTipChanged?.Invoke();
     }
@@ -747,7 +735,7 @@ public class SetViewModel : BindableBase
 
     #region 账号
     private string _userName, _realPhone, _realEmail, _sex, _birthday;
-    private bool _hasPassword, _hasPrivacyPassword, _isPrivacyMode, _isPrivacyModeOpenToIm;
+    private bool _hasPassword, _hasPrivacyPassword, _isPrivacyMode, _isPrivacyModeOpenToIm, _isWXBind, _isQQBind;
 
     public string UserName { get => _userName; set => SetProperty(ref _userName, value); }
 
@@ -790,6 +778,13 @@ public class SetViewModel : BindableBase
     public bool HasPrivacyPassword { get => _hasPrivacyPassword; set => SetProperty(ref _hasPrivacyPassword, value); }
 
     /// <summary>
+    /// 是否已绑定微信/QQ: 已绑定的可解绑
+    /// </summary>
+    public bool IsWXBind { get => _isWXBind; set => SetProperty(ref _isWXBind, value); }
+
+    public bool IsQQBind { get => _isQQBind; set => SetProperty(ref _isQQBind, value); }
+
+    /// <summary>
     /// 隐私模式: 开启后聊天记录需验证隐私口令才能查看
     /// </summary>
     public bool IsPrivacyMode
@@ -810,6 +805,7 @@ public class SetViewModel : BindableBase
     public DelegateCommand<string> UpdateAccountCmd { get; }
     public DelegateCommand UserSexSetCmd { get; }
     public DelegateCommand UserBirDateSetCmd { get; }
+    public DelegateCommand<string> UnbindCmd { get; }
     public DelegateCommand PrivacyModeSwitchCmd { get; }
     public DelegateCommand SignOutCmd { get; }
     /// <summary>
@@ -823,32 +819,9 @@ public class SetViewModel : BindableBase
     private string _redemptionCode;
     public string RedemptionCode { get => _redemptionCode; set => SetProperty(ref _redemptionCode, value); }
 
-    /// <summary>
-    /// 账号页用到的用户信息字段(/api/v1/user/info)
-    /// </summary>
-    private class AccountInfo
-    {
-        [JsonPropertyName("username")]
-        public string UserName { get; set; }
-        [JsonPropertyName("phone")]
-        public string Phone { get; set; }
-        [JsonPropertyName("email")]
-        public string Email { get; set; }
-        [JsonPropertyName("sex")]
-        public int? Sex { get; set; }
-        [JsonPropertyName("birthday")]
-        public string Birthday { get; set; }
-        [JsonPropertyName("has_password")]
-        public bool HasPassword { get; set; }
-        [JsonPropertyName("has_privacy_password")]
-        public bool HasPrivacyPassword { get; set; }
-        [JsonPropertyName("privacy_mode_switch")]
-        public bool PrivacyModeSwitch { get; set; }
-    }
-
     public async Task LoadUserInfo()
     {
-        var res = await HttpManager.Instance.GetAsync<AccountInfo>(LoginHttpUrl.GetUserInfoAPI, null, null);
+        var res = await User.GetInfo();
         if (res?.ErrorCode != 0 || res.Data == null)
         {
             LogUtil.LogError(Language.failed_to_get_user_information + ":" + res?.ErrorMessage);
@@ -862,6 +835,8 @@ public class SetViewModel : BindableBase
         HasPassword = res.Data.HasPassword;
         HasPrivacyPassword = res.Data.HasPrivacyPassword;
         IsPrivacyMode = res.Data.PrivacyModeSwitch;
+        IsWXBind = res.Data.IsWXBind;
+        IsQQBind = res.Data.IsQQBind;
         RaisePropertyChanged(nameof(UserId));
     }
 
@@ -913,13 +888,43 @@ public class SetViewModel : BindableBase
     }
 
     /// <summary>
-    /// 开关隐私模式前验证隐私口令；还没有口令时先验证账号再设置口令
+    /// 解绑微信(WXType)/QQ(QQType): 确认后请求解绑，提示结果并刷新用户信息
     /// </summary>
-    private void SwitchPrivacyMode()
+    private async void Unbind(string type)
+    {
+        bool qq = type == nameof(VerifyTypeNum.QQType);
+        string prompt = qq ? Language.YouWonTBeAbleToLogInWithQqAfterUnbindingAreYouSureYouWantToUnbind : Language.AfterUnbindingYouWillNotBeAbleToLogInWithWeChatAreYouSureYouWantToUnbind;
+        if (DialogMessageBox.Show(prompt, Language.UnbindingPrompt, MessageBoxButton.OKCancel) != MessageBoxResult.OK)
+        {
+            return;
+        }
+        var res = await UpdateAccountRequest.UnbindQQOrWXInterface(qq ? 1 : 2);
+        if (res.ErrorCode == 0)
+        {
+            ModalDialogManager.ShowDialog(DialogType.SeccusePopupPage, new StringWindow { window = SetWnd(), stringInfo = Language.TheUnbindingIsSuccessful });
+        }
+        else
+        {
+            DialogMessageBox.Show(Language.UnbindingFailed + ":" + res.ErrorMessage);
+        }
+        _ = LoadUserInfo();
+    }
+
+    /// <summary>
+    /// 开关隐私模式前验证隐私口令；还没有口令时先验证账号再设置口令；服务端保存成功后才切换
+    /// </summary>
+    private async void SwitchPrivacyMode()
     {
         if (VerifyPrivacyPassword(!HasPrivacyPassword))
         {
             HasPrivacyPassword = true;
+            var res = await UpdateAccountRequest.UpdatePrivacyModeInterface(!IsPrivacyMode);
+            if (res.ErrorCode != 0)
+            {
+                RaisePropertyChanged(nameof(IsPrivacyMode));
+                DialogMessageBox.Show(res.ErrorMessage);
+                return;
+            }
             IsPrivacyMode = !IsPrivacyMode;
             _ea?.GetEvent<PrivacyMode>().Publish(IsPrivacyMode);
             ModalDialogManager.ShowDialog(DialogType.SeccusePopupPage, new StringWindow { window = SetWnd(), stringInfo = IsPrivacyMode ? Language.PrivacyModeIsOn : Language.PrivacyModeIsTurnedOff });
