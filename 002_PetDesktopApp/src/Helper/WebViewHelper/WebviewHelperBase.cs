@@ -5,7 +5,7 @@ using System.Text;
 namespace PetDesktopApp.Helper.WebViewHelper
 {
     /// <summary>
-    /// 网页控件助手的基类: 浏览器内核的操作由子类实现(程序用 CefBrowserHelper)；
+    /// 网页控件助手的基类: 浏览器内核的操作由子类实现(程序用 Webview2Helper)；
     /// 等待首次加载、文档创建时注入脚本和导航完成通知在 WebView2 控件上实现，其它内核上首次加载视为已完成
     /// </summary>
     public abstract class WebviewHelperBase
@@ -21,7 +21,7 @@ namespace PetDesktopApp.Helper.WebViewHelper
 
         public static WebviewHelperBase Resolve()
         {
-            return new CefBrowserHelper();
+            return new Webview2Helper();
         }
 
         /// <summary>
@@ -92,14 +92,14 @@ namespace PetDesktopApp.Helper.WebViewHelper
         }
 
         /// <summary>
-        /// 只保留一个订阅，再次订阅替换前一个
+        /// 只保留一个订阅，再次订阅替换前一个；处理方法收到的 sender 是 CoreWebView2
         /// </summary>
         public async Task NavigationCompletedSubscribe(Action<object, EventArgs> action)
         {
             await NavigationCompletedUnsubscribe();
             if (WebView is WebView2 wv)
             {
-                _navigationCompleted = (s, e) => action(s, e);
+                _navigationCompleted = (s, e) => action(wv.CoreWebView2, e);
                 wv.NavigationCompleted += _navigationCompleted;
             }
         }
