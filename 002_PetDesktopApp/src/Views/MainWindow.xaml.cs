@@ -491,6 +491,7 @@ namespace PetDesktopApp.Views
                 }
 
             }
+            e.Handled = true; //数值面板与窗口都订阅了右键，只切换一次
         }
 
         private async void ReportUserActionTouchModel(string areaName)
