@@ -145,6 +145,7 @@ namespace PetDesktopApp.Control
                 Canvas.SetLeft(child, x);
                 Canvas.SetTop(child, y);
                 child.Opacity = Visibility == Visibility.Visible ? 1 : 0;
+                child.IsHitTestVisible = Visibility == Visibility.Visible;
             }, (center, geometryRadius) =>
             {
                 var geometry = backgroundRing.Data as EllipseGeometry;
