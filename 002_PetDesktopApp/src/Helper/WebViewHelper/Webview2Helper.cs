@@ -4,15 +4,16 @@ using Microsoft.Web.WebView2.Wpf;
 namespace PetDesktopApp.Helper.WebViewHelper
 {
     /// <summary>
-    /// WebView2 内核的网页控件助手
+    /// WebView2 内核的网页控件助手: 用以画面合成方式绘制的 WebView2CompositionControl，
+    /// 可放在透明窗口中(角色窗口)，其上的 WPF 元素也能盖住网页
     /// </summary>
     public class Webview2Helper : WebviewHelperBase
     {
-        private WebView2 Browser => WebView as WebView2;
+        private IWebView2 Browser => WebView as IWebView2;
 
         public override FrameworkElement CreateBroswer()
         {
-            var webView2 = new WebView2
+            var webView2 = new WebView2CompositionControl
             {
                 // 与角色商店页面的 WebView2 同一用户数据目录，须用同样的启动参数(本地页面跨域读取模型文件)
                 CreationProperties = new CoreWebView2CreationProperties { AdditionalBrowserArguments = "--disable-web-security" }
@@ -152,7 +153,7 @@ namespace PetDesktopApp.Helper.WebViewHelper
             lock (_WebViews)
             {
                 _WebViews.Remove(this);
-                Browser?.Dispose();
+                (WebView as IDisposable)?.Dispose();
             }
         }
     }

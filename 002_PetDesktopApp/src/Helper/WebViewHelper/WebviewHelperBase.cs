@@ -6,7 +6,7 @@ namespace PetDesktopApp.Helper.WebViewHelper
 {
     /// <summary>
     /// 网页控件助手的基类: 浏览器内核的操作由子类实现(程序用 Webview2Helper)；
-    /// 等待首次加载、文档创建时注入脚本和导航完成通知在 WebView2 控件上实现，其它内核上首次加载视为已完成
+    /// 等待首次加载、文档创建时注入脚本和导航完成通知在 WebView2 控件(IWebView2)上实现，其它内核上首次加载视为已完成
     /// </summary>
     public abstract class WebviewHelperBase
     {
@@ -79,12 +79,12 @@ namespace PetDesktopApp.Helper.WebViewHelper
 
         public Task WaitForInitialLoadAsync()
         {
-            return WebView is WebView2 wv ? wv.EnsureCoreWebView2Async() : Task.CompletedTask;
+            return WebView is IWebView2 wv ? wv.EnsureCoreWebView2Async() : Task.CompletedTask;
         }
 
         public async Task AddScriptToExecuteOnDocumentCreatedAsync(string script)
         {
-            if (WebView is WebView2 wv)
+            if (WebView is IWebView2 wv)
             {
                 await wv.EnsureCoreWebView2Async();
                 await wv.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(script);
@@ -97,7 +97,7 @@ namespace PetDesktopApp.Helper.WebViewHelper
         public async Task NavigationCompletedSubscribe(Action<object, EventArgs> action)
         {
             await NavigationCompletedUnsubscribe();
-            if (WebView is WebView2 wv)
+            if (WebView is IWebView2 wv)
             {
                 _navigationCompleted = (s, e) => action(wv.CoreWebView2, e);
                 wv.NavigationCompleted += _navigationCompleted;
@@ -106,7 +106,7 @@ namespace PetDesktopApp.Helper.WebViewHelper
 
         public Task NavigationCompletedUnsubscribe()
         {
-            if (WebView is WebView2 wv && _navigationCompleted != null)
+            if (WebView is IWebView2 wv && _navigationCompleted != null)
             {
                 wv.NavigationCompleted -= _navigationCompleted;
             }
