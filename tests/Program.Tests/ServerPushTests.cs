@@ -21,8 +21,6 @@ public class ServerPushTests
         ContainerLocator.Container = container;
     }
 
-    private const string PayInfo = "\"pay_info\":{\"pay_mode\":\"wx\",\"amount\":\"6\",\"currency\":\"CNY\",\"pay_amount\":\"6\",\"pay_currency\":\"CNY\",\"pay_from\":\"shop\",\"platform\":\"windows\"}";
-
     [Fact]
     public void Game_cv_event_hands_on_the_message()
     {
