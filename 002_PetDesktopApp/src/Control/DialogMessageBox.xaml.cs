@@ -58,6 +58,8 @@ namespace PetDesktopApp.Control
                 }
                 window.ShowDialog();
                 MBResult = window.Result;
+                if (button == MessageBoxButton.YesNo || button == MessageBoxButton.YesNoCancel)
+                    MBResult = MBResult == MessageBoxResult.OK ? MessageBoxResult.Yes : MBResult == MessageBoxResult.Cancel ? MessageBoxResult.No : MBResult;
             });
             return MBResult;
         }
