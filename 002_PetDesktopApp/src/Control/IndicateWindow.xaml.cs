@@ -42,7 +42,7 @@ public partial class IndicateWindow : FluentWindow
 
 
             // 等待能显示出Window 后 
-            for (var i = 0; !wnd.IsVisible && i < 15; i++) 
+            for (var i = 0; !Application.Current.Dispatcher.Invoke(() => wnd.IsVisible) && i < 15; i++) 
                 await Task.Delay(TimeSpan.FromSeconds(1));
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
