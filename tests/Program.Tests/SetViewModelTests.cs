@@ -4,6 +4,7 @@ using PetDesktopApp.Helper;
 using PetDesktopApp.Helper.EventBus;
 using PetDesktopApp.ViewModels.Set;
 using Prism.Events;
+using Prism.Ioc;
 using Xunit;
 using Config = PetDesktopApp.Domain.Model.Config;
 using static PetDesktopApp.ViewModels.Set.SetViewModel;
@@ -13,7 +14,7 @@ namespace Program.Tests;
 [Collection("http")]
 public class SetViewModelTests
 {
-    private class Provider(Config config) : IConfigReaderProvider
+    internal class Provider(Config config) : IConfigReaderProvider
     {
         public IConfigReader GetConfig() => config;
     }
@@ -91,5 +92,25 @@ public class SetViewModelTests
         Assert.Equal("redeemed", await toast.Task.WaitAsync(TimeSpan.FromSeconds(10)));
         Assert.Equal(("POST", PetService.Http.Setting.SettingHttpUrl.RedeemCodeAPI, "{\"code\":\"ABC123\"}"), (server.Requests[0].Method, server.Requests[0].Path, server.Requests[0].Body));
         Assert.Equal((1, ""), (updates, vm.RedemptionCode));
+    }
+}
+
+[Collection("container")]
+public class WebPageSetConfigTests
+{
+    [Fact]
+    public async Task SetConfig_tells_the_page_when_the_character_language_was_not_set()
+    {
+        var vm = new SetViewModel(null, new EventAggregator(), new SetViewModelTests.Provider(new Config()))
+        {
+            CharacterLanguages = [new PetService.Http.Setting.CharacterLanguage { LanguageValue = "en" }]
+        };
+        var container = new Prism.Unity.UnityContainerExtension();
+        container.RegisterInstance(vm);
+        ContainerLocator.Container = container;
+
+        var reply = await new PetDesktopApp.Domain.Business.CommonDisclosureMethod.DisclosureMethod().SetConfig("character_language", "xx");
+
+        Assert.Contains("\"code\":-1", reply);
     }
 }

@@ -309,6 +309,7 @@ namespace PetDesktopApp.Domain.Business.CommonDisclosureMethod
             catch (Exception ex)
             {
                 LogUtil.LogError(ex, "SetCharacterLanguage Error");
+                throw;
             }
         }
 
@@ -368,7 +369,7 @@ namespace PetDesktopApp.Domain.Business.CommonDisclosureMethod
             catch (Exception ex)
             {
                 LogUtil.LogError(ex, "SetHotKey Error");
-                return Task.CompletedTask;
+                return Task.FromException(ex);
             }
         }
 
