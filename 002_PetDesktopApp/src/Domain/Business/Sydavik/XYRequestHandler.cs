@@ -112,7 +112,7 @@ namespace PetDesktopApp.Domain.Business.Sydavik
                     if (result is Task task)
                     {
                         await task;
-                        result = task != Task.CompletedTask && task.GetType().GetGenericTypeDefinition() == typeof(Task<>) ? (object)((dynamic)task).Result : null;
+                        result = methodInfo.ReturnType.IsGenericType && methodInfo.ReturnType.GetGenericTypeDefinition() == typeof(Task<>) ? methodInfo.ReturnType.GetProperty("Result").GetValue(task) : null;
                     }
                     var defRes = new { errorCode = 0, errorMessage = "success", content = result };
                     responseMsg.content = JsonConvert.SerializeObject(defRes);
@@ -127,12 +127,12 @@ namespace PetDesktopApp.Domain.Business.Sydavik
             });
         }
 
-        public static async void login_event(string data)
+        public static void login_event(string data)
         {
             XYController.Instance.HandleSydavikUserLogin(data);
         }
 
-        public static async void logout_event()
+        public static void logout_event()
         {
             XYController.Instance.HandleSydavikUserLogout();
         }
