@@ -41,6 +41,12 @@ namespace PetDesktopApp.Helper
                 // double-quoted WQL string literal.
                 string escapedName = applicationName.Replace(@"\", @"\\").Replace("\"", "\\\"");
 
+                using (var searcher = new ManagementObjectSearcher(@"SELECT ProcessId FROM Win32_Process WHERE Name = """ + escapedName + @""""))
+                using (var results = searcher.Get())
+                {
+                    _isApplicationRunning = results.Count > 0;
+                }
+
                 _startWatcher = new ManagementEventWatcher(@"SELECT * FROM Win32_ProcessStartTrace WHERE ProcessName = """ + escapedName + @"""");
                 _startWatcher.EventArrived += StartWatcher_EventArrived;
                 _startWatcher.Start();
