@@ -253,9 +253,8 @@ namespace PetDesktopApp.Helper.Audio
         private static void ClearAudioQueue()
         {
             // Every discarded entry is reported with its context id and text.
-            while (AudioPlayQueue.Count > 0)
+            while (AudioPlayQueue.TryTake(out var audio))
             {
-                var audio = AudioPlayQueue.Take();
                 VolcDataRequestManager.Instance.Post(VolcEvents.ABANDONED_WAVE_FILE_RECORD_START, new JObject
                 {
                     ["context_id"] = audio.ContextId,
