@@ -249,7 +249,9 @@ internal class RecordingDevice : IRecordAudio
 
     private void WaveInDataAvailable(object sender, WaveInEventArgs e)
     {
-        AnalyzeVoice(e.Buffer);     //分析数据是否含有声音数据
+        var recorded = new byte[e.BytesRecorded];
+        Buffer.BlockCopy(e.Buffer, 0, recorded, 0, e.BytesRecorded);
+        AnalyzeVoice(recorded);     //分析数据是否含有声音数据
 
     }
 
