@@ -90,7 +90,7 @@ namespace PetDesktopApp.Helper
                 {
                     string key = attrMatch.Groups[1].Value;  // 属性名
                     string value = attrMatch.Groups[3].Value; // 属性值
-                    attributes.Add(key, value);
+                    attributes[key] = value;
                 }
 
                 richText.TextType = RichTextType.Link;
