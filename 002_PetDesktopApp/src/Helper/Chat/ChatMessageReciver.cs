@@ -454,7 +454,21 @@ namespace PetDesktopApp.Helper.Chat
             MessageExtType finalMessageExtType = MessageExtType.Normal;
 
             //ext_json 类型为 jsonString 所以还要做一层解析
-            volcMessage = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage>(volcMessageResponse.Ext.ExtJson);
+            try
+            {
+                volcMessage = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage>(volcMessageResponse.Ext.ExtJson);
+            }
+            catch (Exception ex)
+            {
+                LogUtil.LogError("Json Serializer VolcMessage Failure : " + ex.Message);
+                return;
+            }
+
+            if (volcMessage == null)
+            {
+                LogUtil.LogError("VolcMessage is NULL");
+                return;
+            }
 
             //如果是 文本消息，ext_Json 中没有文本信息，那么就为文本信息赋值
             if (volcMessageResponse.Type == 10001)
@@ -506,7 +520,7 @@ namespace PetDesktopApp.Helper.Chat
                     case "html_video":
                         //Extra 反序列化前 是个 字符串  反序列化之后是 json  这里不方便处理   先序列化  再反序列化
                         var tmpExtrajsonStr = JsonSerializer.Serialize(linkContent.Extra);
-                        var htmlVideoExtraInfo = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo>(tmpExtrajsonStr);
+                        var htmlVideoExtraInfo = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo>(tmpExtrajsonStr) ?? new VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo();
 
                         htmlVideoExtraInfo.Title = linkContent.Title;
                         htmlVideoExtraInfo.MessageClientId = volcMessageResponse.Ext?.MessageClientId;
