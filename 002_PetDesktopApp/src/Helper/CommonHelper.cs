@@ -35,6 +35,7 @@ namespace PetDesktopApp.Helper
         public static async Task<(DownloadResultStatus status, string etag)> DonwnloadAsync(CancellationToken? cancelToken, string url, Stream outStream, Action<double>? reportProcess, string etag = null, TimeSpan? timeout = null)
         {
             int maxRetryWhenRequestError = 2;
+            long startPosition = (outStream != null && outStream.CanSeek) ? outStream.Position : 0;
             for (int i = 0; i < maxRetryWhenRequestError; i++)
             {
                 try
@@ -116,6 +117,10 @@ namespace PetDesktopApp.Helper
                     if (retry && (i < maxRetryWhenRequestError - 1))
                     {
                         url = newUrl;
+                        if (outStream != null && outStream.CanSeek)
+                        {
+                            outStream.Position = startPosition;
+                        }
                         LogUtil.LogError(ex, "尝试更换域名重新下载");
                         VolcDataRequestManager.Instance.Post(VolcEvents.DOWNLOAD_FAILURE, new JObject
                         {
