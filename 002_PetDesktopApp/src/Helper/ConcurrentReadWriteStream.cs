@@ -95,6 +95,10 @@ namespace PetDesktopApp.Helper
             {
                 throw new Exception("CompleteWrite之后不允许写入");
             }
+            if (count == 0)
+            {
+                return;
+            }
             byte[] writtenData = new byte[count];
             Array.Copy(buffer, offset, writtenData, 0, count);
             _dataBlocks.Add(writtenData);
