@@ -79,6 +79,7 @@ namespace PetDesktopApp.Helper.Live2D
         }
         private static string GetLocalModelFileName(string filePath)
         {
+            filePath = filePath.Replace("\\", "/");
             var pos = filePath.LastIndexOf("/");
             return filePath.Substring(pos + 1);
         }
@@ -135,10 +136,10 @@ namespace PetDesktopApp.Helper.Live2D
         public static async void ApplyCharactor(int id, string jsonStr)
         {
 
-            var jo = JObject.Parse(jsonStr);
             CharacterDetailViewModel.DataFromUGC info;
             try
             {
+                var jo = JObject.Parse(jsonStr);
                 info = new CharacterDetailViewModel.DataFromUGC()
                 {
                     NickNameEn = (string)jo["en_nick_name"],
@@ -180,7 +181,7 @@ namespace PetDesktopApp.Helper.Live2D
                         { "msg",  $"模型下载异常" },
                         { "res_url", info.ResUrl }
                     });
-                    UGCWebCmdManager.Instance.PushFailureCmdToUGC(info.ModelId);
+                    UGCWebCmdManager.Instance.PushFailureCmdToUGC(id);
                     Live2DWebCmdManager.Instance.Push(new Live2DWebCmd()
                     {
                         MotionCmd = "CHANGE_MODEL_FAILURE"
