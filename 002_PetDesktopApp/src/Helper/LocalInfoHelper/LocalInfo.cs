@@ -22,9 +22,12 @@ namespace PetDesktopApp.Helper.LocalInfoHelper
 
             if (netType == string.Empty)
             {
-                for (int i = 0; i < addressList.Length && !result.ContainsKey(addressList[i].AddressFamily.ToString()); i++)
+                for (int i = 0; i < addressList.Length; i++)
                 {
-                    result.Add(addressList[i].AddressFamily.ToString(), addressList[i].ToString());
+                    if (!result.ContainsKey(addressList[i].AddressFamily.ToString()))
+                    {
+                        result.Add(addressList[i].AddressFamily.ToString(), addressList[i].ToString());
+                    }
                 }
             }
             else
