@@ -12,6 +12,7 @@ namespace PetDesktopApp.Helper.Screenshot
         private readonly SemaphoreSlim _semaphore;
         private readonly CancellationTokenSource _cts;
         private readonly int _maxConcurrentTasks = 5;
+        private Task _consumer;
 
         /// <summary>
         /// Sets the parallel limit, overriding the default of 5; the semaphore is sized from the
@@ -27,7 +28,7 @@ namespace PetDesktopApp.Helper.Screenshot
 
         public void Start()
         {
-            Task.Run(() => ProcessTasks(_cts.Token), _cts.Token);
+            _consumer = Task.Run(() => ProcessTasks(_cts.Token), _cts.Token);
         }
 
         //添加任务
@@ -53,18 +54,25 @@ namespace PetDesktopApp.Helper.Screenshot
         //等待所有任务执行完毕
         public async Task AwaitCompletionAsync()
         {
+            _taskQueue.CompleteAdding();
             try
             {
-                // Polls every 100 ms until adding is complete and the queue is drained; a
+                // Waits until the consumer loop has handed out every queued action; a
                 // cancelled token ends the wait early.
-                while (!_taskQueue.IsCompleted)
+                if (_consumer != null)
                 {
-                    await Task.Delay(100, _cts.Token);
+                    await _consumer;
                 }
             }
             catch (OperationCanceledException)
             {
                 // 捕获取消操作的异常，以便进行清理
+            }
+
+            // Takes every slot, so actions already started have finished before disposal.
+            for (int i = 0; i < _maxConcurrentTasks; i++)
+            {
+                await _semaphore.WaitAsync();
             }
 
             _semaphore.Dispose();
@@ -82,7 +90,7 @@ namespace PetDesktopApp.Helper.Screenshot
                 // The continuation releases the slot whether the action faulted or succeeded;
                 // actions are not awaited here.
                 Task.Run(task, cancellationToken)
-                    .ContinueWith(t => _semaphore.Release(), cancellationToken);
+                    .ContinueWith(t => _semaphore.Release());
             }
         }
     }
