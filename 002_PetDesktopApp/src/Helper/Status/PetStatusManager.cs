@@ -100,6 +100,7 @@ namespace PetDesktopApp.Helper.Status
         /// <param name="petBehavior"></param>
         public void ChangePetBehavior(PetBehavior petBehavior)
         {
+            _Status.SetBehavior(Convert.ToInt32(petBehavior));
             Live2DWebCmdManager.Instance.Push(new Helper.EventBus.Live2DWebCmd() { MotionCmd = Location + "_" + petBehavior });
         }
 
@@ -109,6 +110,7 @@ namespace PetDesktopApp.Helper.Status
         /// <param name="petEmotions"></param>
         public void ChangePetEmotion(PetEmotions petEmotions)
         {
+            _Status.SetEmotion(Convert.ToInt32(petEmotions));
             Live2DWebCmdManager.Instance.Push(new Helper.EventBus.Live2DWebCmd() { ExpressionCmd = petEmotions.ToString() });
         }
 
@@ -118,6 +120,7 @@ namespace PetDesktopApp.Helper.Status
         /// <param name="userBehavior"></param>
         public void ChangePetOperation(UserBehavior userBehavior)
         {
+            _Status.SetOperation(Convert.ToInt32(userBehavior));
             Live2DWebCmdManager.Instance.Push(new Helper.EventBus.Live2DWebCmd() { MotionCmd = userBehavior.ToString() });
         }
 
@@ -129,6 +132,7 @@ namespace PetDesktopApp.Helper.Status
         {
             Live2DWebCmdManager.Instance.Push(new Helper.EventBus.Live2DWebCmd() { MotionCmd = petLocation.ToString() });
             Location = petLocation.ToString();
+            _Status.SetLocation(Convert.ToInt32(petLocation));
         }
         /// <summary>
         /// 获取桌宠地点
