@@ -38,12 +38,18 @@ public class TosHelper : SingletonBase<TosHelper>
     public async Task<PutObjectOutput> UploadAsync(string objectKey, Stream content, CancellationToken ctk,
         int maxRetry = 3, string callerFuncName = "UploadAsync", Dictionary<string, string>? meta = null)
     {
+        var startPosition = content.CanSeek ? content.Position : 0;
         return await Task.Run(() => DoTosWorkWithRetry(callerFuncName, objectKey,
                 async () =>
                 {
                     if (_client == null)
                     {
                         return null;
+                    }
+
+                    if (content.CanSeek)
+                    {
+                        content.Position = startPosition;
                     }
 
                     return await _client.PutObjectAsync(_bucketName, objectKey, content, ctk, meta);
@@ -154,7 +160,7 @@ public class TosHelper : SingletonBase<TosHelper>
                         return;
                     }
 
-                    if (rsp.ErrorCode is not 0 || rsp is null || rsp.Data is null)
+                    if (rsp is null || rsp.ErrorCode is not 0 || rsp.Data is null)
                     {
                         LogUtil.LogError(
                             $"GetTOSKeys Failure {rsp?.ErrorCode},{rsp?.ErrorMessage}，{(retry < 2 ? "auto retry!" : "reached the maximum number of retries")}");
