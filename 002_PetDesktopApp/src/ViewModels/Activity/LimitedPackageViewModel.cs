@@ -514,7 +514,15 @@ namespace PetDesktopApp.ViewModels.Activity
                     });
                     break;
                 case 5:
+                    if (string.IsNullOrEmpty(activityBtnTag.Content))
+                    {
+                        return;
+                    }
                     ResourceUpdateInfo? showAppInfo = JsonSerializer.Deserialize<ResourceUpdateInfo>(activityBtnTag.Content);
+                    if (showAppInfo is null)
+                    {
+                        return;
+                    }
                     if (showAppInfo.ItemType == 1)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
