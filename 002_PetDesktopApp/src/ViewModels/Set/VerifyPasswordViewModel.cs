@@ -187,6 +187,7 @@ namespace PetDesktopApp.ViewModels.Set
                     });
                     SetError(failure.PropertyName, failure.ErrorMessage);
                 }
+                return;
             }
 
             var res = await VerifyCodeRequest.VerifyPrivacyPasswordByUser(MD5Helper.CalculateStringMd5(Password));
