@@ -36,7 +36,7 @@ namespace PetDesktopApp.Views.Activity
                     ["error"] = e.ToString(),
                 });
                 LogUtil.LogError("加载活动详情出错：" + e.Message);
-                Close();
+                Loaded += (s, args) => Close();
             }
 
         }
