@@ -61,7 +61,7 @@ namespace PetDesktopApp.Views.Login
                         { "type", this.ThirdPartType.ToString() }
                     });
                     string code = info.Code;
-                    if (!string.IsNullOrEmpty(code))
+                    if (!string.IsNullOrEmpty(code) && this.expectedWXState != null && info.State == this.expectedWXState)
                     {
                         this.Dispatcher.Invoke(async () =>
                         {
@@ -100,7 +100,7 @@ namespace PetDesktopApp.Views.Login
                 {
                     LogUtil.LogInfo("verify page begin:" + this.ThirdPartType.ToString() + ",tripartite jump redirect url", true);
                     string code = info.Code;
-                    if (!string.IsNullOrEmpty(code))
+                    if (!string.IsNullOrEmpty(code) && this.expectedWXState != null && info.State == this.expectedWXState)
                     {
                         this.Dispatcher.Invoke(async () =>
                         {
@@ -263,6 +263,7 @@ namespace PetDesktopApp.Views.Login
                 if (this.ThirdPartType == TripartitleLoginType.WX)
                 {
                     string state = GoogleOauth.GenerateRandomDataBase64url(32);
+                    this.expectedWXState = state;
                     string redirectOrigin = new Uri(WX_REDIRECT_URI).GetLeftPart(UriPartial.Authority);
                     string encodedWXRedirectUri = HttpUtility.UrlEncode(WX_REDIRECT_URI, Encoding.UTF8);
                     var url = $"{WX_OPEN_URI}?appid={WXAppId}&redirect_uri={encodedWXRedirectUri}&response_type=code&scope=snsapi_login&state={state}&style=black#wechat_redirect";
@@ -311,7 +312,7 @@ namespace PetDesktopApp.Views.Login
                                             appid: ""{WXAppId}"",
                                             scope: ""snsapi_login"",
                                             redirect_uri: ""{WX_REDIRECT_URI}"",
-                                            // state: """",
+                                            state: ""{state}"",
                                             style: ""black"",
                                             fast_login : 0,
                                             href: ""data:text/css;base64,{css}""
@@ -418,6 +419,7 @@ namespace PetDesktopApp.Views.Login
                 if (this.ThirdPartType == TripartitleLoginType.VerifyWX)
                 {
                     string state = GoogleOauth.GenerateRandomDataBase64url(32);
+                    this.expectedWXState = state;
                     string redirectOrigin = new Uri(WX_REDIRECT_URI).GetLeftPart(UriPartial.Authority);
                     string encodedWXRedirectUri = HttpUtility.UrlEncode(WX_REDIRECT_URI, Encoding.UTF8);
                     var url = $"{WX_OPEN_URI}?appid={WXAppId}&redirect_uri={encodedWXRedirectUri}&response_type=code&scope=snsapi_login&state={state}&style=black#wechat_redirect";
@@ -466,7 +468,7 @@ namespace PetDesktopApp.Views.Login
                                             appid: ""{WXAppId}"",
                                             scope: ""snsapi_login"",
                                             redirect_uri: ""{WX_REDIRECT_URI}"",
-                                            // state: """",
+                                            state: ""{state}"",
                                             style: ""black"",
                                             fast_login : 0,
                                             href: ""data:text/css;base64,{css}""
@@ -530,6 +532,7 @@ namespace PetDesktopApp.Views.Login
         private static string QQ_OPEN_URI = "https://graph.qq.com/oauth2.0/authorize";
         private static string WX_REDIRECT_URI = "https://www.petapp.example/pc-login-loading/index.html";
         private static string QQ_REDIRECT_URI = "https://www.petapp.example/pc-login-loading/index.html";
+        private string? expectedWXState;
 
         #endregion
     }
