@@ -696,7 +696,7 @@ namespace PetDesktopApp.Views
                 await ProcessComplexMessage(msg);
                 return canTouch;
             }
-            catch (System.Text.Json.JsonException ex)
+            catch (Exception ex)
             {
                 LogUtil.LogError($"JSON 解析失败 {ex}  : {msg}");
                 return canTouch;
