@@ -97,7 +97,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
             });
             return;
         }
-        if (!DateTime.TryParse(now.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out now))
+        if (!DateTime.TryParse(now.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out now))
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
