@@ -53,6 +53,13 @@ namespace PetDesktopApp.Views.Set
                             queryParams[pair.Key] = pair.Value?.ToString();
                         }
                     }
+                    else if (JToken.FromObject(navigateAndParam.Param) is JObject paramObject)
+                    {
+                        foreach (var prop in paramObject.Properties())
+                        {
+                            queryParams[prop.Name] = prop.Value.Type == JTokenType.Null ? null : prop.Value.ToString();
+                        }
+                    }
                 }
                 QueryUriBuilder.Query = queryParams.ToString();
                 _uri = PageUriBuilder.Uri.ToString()+ QueryUriBuilder.Query.ToString();
@@ -169,7 +176,7 @@ namespace PetDesktopApp.Views.Set
                 }
                 if (tagertValueInfo.RoutName == "story_line_page")
                 {
-                    dynamic param = JObject.FromObject(tagertValueInfo.Param);
+                    dynamic param = JObject.Parse(System.Text.Json.JsonSerializer.Serialize(tagertValueInfo.Param));
                     if (param.TryGetValue("url", out JToken urlToken))
                     {
                         param.TryGetValue("questOperationVersion", out JToken questOperationVersionToken);
@@ -180,7 +187,7 @@ namespace PetDesktopApp.Views.Set
                             {
                                 Url = urlToken.ToString(),
                                 from = "SydaVikActivityWindow",
-                                QuestOperationVersion = questOperationVersionToken.ToString()
+                                QuestOperationVersion = questOperationVersionToken?.ToString()
                             });
                         });
                     }
