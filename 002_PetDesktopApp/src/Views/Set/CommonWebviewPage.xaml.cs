@@ -110,6 +110,7 @@ namespace PetDesktopApp.Views.Set
 
         public void Dispose()
         {
+            DependencyPropertyDescriptor.FromProperty(BackgroundProperty, typeof(UserControl))?.RemoveValueChanged(this, OnBackgroundChanged);
             _Webview2Helper.Dispose();
         }
 
