@@ -1052,7 +1052,6 @@ namespace PetDesktopApp.Views.Set
 
         private void RootNavigation_Loaded(object sender, RoutedEventArgs e)
         {
-            TitleBar.TemplateButtonCommand.Execute(TitleBarButtonType.Minimize);
             if (!string.IsNullOrEmpty(defaultSelectView))
             {
                 RootNavigation.Navigate(defaultSelectView);
