@@ -298,7 +298,7 @@ namespace PetDesktopApp.Helper
                 {
                     var extra = new VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo();
                     if (!string.IsNullOrEmpty(extInfo))
-                        extra = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo>(extInfo);
+                        extra = JsonSerializer.Deserialize<VolcMessageResponse.VolcMessage.HtmlVideoExtraInfo>(extInfo) ?? extra;
                     Views.GameAssistant.VideoPlayer.Show(Views.GameAssistant.GameAssistantTriggerType.Windows, url, extra, null);
                 }
                 catch (Exception ex)
