@@ -33,12 +33,12 @@ namespace PetDesktopApp.Converters.CircularProgressBar
             {
                 angle /= 2;
             }
-            var degrees = 360 * angle * 0.017453292519943295;
+            var radians = 360 * angle * 0.017453292519943295;
             var center = new Point(diameter / 2, diameter / 2);
             var radius = diameter / 2;
 
-            var endY = Math.Cos(degrees) * radius;
-            var endX = Math.Sin(degrees) * (radius);
+            var endY = Math.Cos(radians) * radius;
+            var endX = Math.Sin(radians) * (radius);
             // Return the point that contains the end of the arc
             return new Point(center.X + endX, center.Y - endY);
         }

@@ -63,7 +63,7 @@ namespace PetDesktopApp.Helper.DataReport
 
         // ========== 厢宇 ========== //
         // 曝光的登录入口
-        public const string XyExposureLzLogin = "XyExposureXyLogin";
+        public const string XyExposureXyLogin = "XyExposureXyLogin";
         // 支付结果
         public const string PaymentResult = "PaymentResult";
 

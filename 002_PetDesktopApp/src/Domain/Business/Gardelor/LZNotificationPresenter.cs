@@ -36,9 +36,9 @@ internal class LZNotificationPresenter : INotificationPresenter
 
     static LZNotificationPresenter()
     {
-        var candidate = from assembly in AppDomain.CurrentDomain.GetAssemblies().SelectMany(assembly => assembly.GetTypes())
-            where typeof(ILZNotificationHandler).IsAssignableFrom(assembly) && !assembly.IsAbstract
-            select assembly
+        var candidate = from type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(assembly => assembly.GetTypes())
+            where typeof(ILZNotificationHandler).IsAssignableFrom(type) && !type.IsAbstract
+            select type
             ;
 
         notificationHandlerMap = new Dictionary<NotificationType, Type>();
