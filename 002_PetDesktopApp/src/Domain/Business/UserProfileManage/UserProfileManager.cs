@@ -44,7 +44,7 @@ namespace PetDesktopApp.Domain.Business.UserProfileManage
             IsSuperuser = resp.Data.IsSuperuser;
             Language = resp.Data.CharacterLanguage;
             CurrentCharaterId = resp.Data.CharacterBeingUsed;
-            CurrentFigureId = (long?)resp.Data.FigureBeingId;
+            CurrentFigureId = resp.Data.FigureBeingId;
             CurrentFigureName = resp.Data.FigureName;
             Electricity = resp.Data.Electricity;
             Coins = resp.Data.Coins;
