@@ -10,8 +10,7 @@ namespace PetService.Http.UserAction
     {
         public static async Task<HttpBaseResponse<GetActionConfigResponse>> GetActionConfig()
         {
-            var dic = await HttpManager.Instance.GetAsync<GetActionConfigResponse>(UserActionHttpUrl.GetActionConfigAPI, null, null);
-            return dic;
+            return await HttpManager.Instance.GetAsync<GetActionConfigResponse>(UserActionHttpUrl.GetActionConfigAPI, null, null);
         }
 
         /// <summary>
@@ -26,8 +25,7 @@ namespace PetService.Http.UserAction
             body.CharaterId = charaterid;
             body.ActionContent = actioncontent;
             body.ActionTime = actiontime;
-            var dic = await HttpManager.Instance.PostAsync<ReportUserActionResponse>(UserActionHttpUrl.ReportUserActionAPI,body, null);
-            return dic;
+            return await HttpManager.Instance.PostAsync<ReportUserActionResponse>(UserActionHttpUrl.ReportUserActionAPI,body, null);
         }
     }
 

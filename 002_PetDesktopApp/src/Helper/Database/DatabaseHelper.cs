@@ -19,8 +19,7 @@ public class DatabaseHelper
     private static string GetConnectionString(){
         string directory = AppDomain.CurrentDomain.BaseDirectory;
         string file = Path.Combine(directory, "GameLibraryDBFromBrinoro.db");
-        string connectionString = $"Data Source={file};Version=3;";
-        return connectionString;
+        return $"Data Source={file};Version=3;";
     }
 
     /// <summary>

@@ -155,8 +155,7 @@ namespace PetDesktopApp.Helper.OAuth
         {
             // 有效的标准Base64编码
             var bytesValueBase64 = Convert.ToBase64String(buffer);
-            var base64Url = bytesValueBase64.Replace("+", "-").Replace("/", "_").Replace("=", "");
-            return base64Url;
+            return bytesValueBase64.Replace("+", "-").Replace("/", "_").Replace("=", "");
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace PetClient.Helper
             var body = new Request();
             body.RefreshToken = AuthorizeManager.Instance.RefreshToken;
             body.Type = type;
-            var dic = await HttpManager.Instance.PostAsync<Response>(RefreshTokenAPI, body, null);
-            return dic;
+            return await HttpManager.Instance.PostAsync<Response>(RefreshTokenAPI, body, null);
         }
 
         public class Request

@@ -552,8 +552,7 @@ namespace PetDesktopApp.Domain.Business.Gardelor
                 var ret = CallPluginMethod("LUDPDataReport", json);
                 var jo = JObject.Parse(ret);
 
-                var result = jo?["ret"]?.Value<int>() == 1;
-                return result;
+                return jo?["ret"]?.Value<int>() == 1;
             }
             catch (Exception ex)
             {

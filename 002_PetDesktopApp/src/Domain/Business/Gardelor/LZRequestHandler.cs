@@ -146,7 +146,7 @@ namespace PetDesktopApp.Domain.Business.Gardelor
 
         internal static async Task<IpcMessage> HandleRequest(IpcMessage ipcMsg)
         {
-            var result = await Task.Run(async () =>
+            return await Task.Run(async () =>
             {
                 var responseMsg = new IpcMessage
                 {
@@ -219,8 +219,6 @@ namespace PetDesktopApp.Domain.Business.Gardelor
 
                 return responseMsg;
             });
-
-            return result;
         }
 
         #region 退出按钮
