@@ -519,7 +519,7 @@ namespace PetDesktopApp.Helper
         {
             Application.Current?.Dispatcher?.Invoke(() =>
             {
-                Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() {OpenStoryType = 0,OpenStoryInfo= storyid.ToString() });
+                Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() {OpenStoryType = Global.OpenStoryType.TaskStory,OpenStoryInfo= storyid.ToString() });
             });
         }
 
@@ -547,7 +547,7 @@ namespace PetDesktopApp.Helper
         {
             Application.Current?.Dispatcher?.Invoke(() =>
             {
-                Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = 1 });
+                Views.Set.Set.OpenTaskStoryPage(new OpenStoryPageInfo() { OpenStoryType = Global.OpenStoryType.ShowActivityStoryList });
             });
         }
 

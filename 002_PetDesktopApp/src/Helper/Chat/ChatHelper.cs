@@ -190,7 +190,7 @@ namespace PetDesktopApp.Helper.Chat
                     {
                         client_msg_id = Domain.Model.Global.CurrentClientMsgId,
                         content_type = (int)type,
-                        text = (int)type == 0 ? msg.Content : "",
+                        text = type == MsgType.TEXT ? msg.Content : "",
                         file_uri = type == MsgType.AUDIO ? msg.Content : "",
                         audio_duration = audioDuration,
                         length = audioLength,
