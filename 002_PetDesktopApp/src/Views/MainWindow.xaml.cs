@@ -657,8 +657,8 @@ namespace PetDesktopApp.Views
             if (!isFocusable)
             {
                 var iWindow = new WindowInteropHelper(this);
-                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, -20);
-                 HwndHostEx.SetWindowLong(iWindow.Handle, -20, exStyle | 0x8000000); //sethwnd esfocusable
+                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE);
+                 HwndHostEx.SetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE, exStyle | HwndHostEx.WS_EX_NOACTIVATE); //sethwnd esfocusable
             }
 
             WebViewInit();
@@ -671,8 +671,8 @@ namespace PetDesktopApp.Views
             {
                 var iWindow = new WindowInteropHelper(this);
 
-                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, -20);
-                HwndHostEx.SetWindowLong(iWindow.Handle, -20, exStyle & ~0x8000000);
+                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE);
+                HwndHostEx.SetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE, exStyle & ~HwndHostEx.WS_EX_NOACTIVATE);
 
                 HwndHostEx.SetForegroundWindow(iWindow.Handle);
             }
@@ -684,8 +684,8 @@ namespace PetDesktopApp.Views
             if (!isFocusable)
             {
                 var iWindow = new WindowInteropHelper(this);
-                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, -20);
-                HwndHostEx.SetWindowLong(iWindow.Handle, -20, exStyle | 0x8000000); //sethwnd esfocusable
+                int exStyle = HwndHostEx.GetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE);
+                HwndHostEx.SetWindowLong(iWindow.Handle, HwndHostEx.GWL_EXSTYLE, exStyle | HwndHostEx.WS_EX_NOACTIVATE); //sethwnd esfocusable
             }
         }
 

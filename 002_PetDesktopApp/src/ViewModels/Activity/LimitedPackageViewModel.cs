@@ -523,7 +523,7 @@ namespace PetDesktopApp.ViewModels.Activity
                     {
                         return;
                     }
-                    if (showAppInfo.ItemType == 1)
+                    if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.UGCPackage)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -552,7 +552,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "角色页面" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 2)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.GamePackage)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -580,7 +580,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "游戏库" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 3)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.SkinPackage)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -610,7 +610,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "皮肤详情" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 4)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.MallItem)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -634,7 +634,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "商城" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 5)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.MainStoryPackages)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -665,7 +665,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "主线剧情和挑战任务" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 6)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.CharacterStory)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -693,7 +693,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "主线剧情列表" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 7)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.Pass)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -721,7 +721,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "通行证" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 8)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.Activity)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -749,7 +749,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "活动页" }
                         });
                     }
-                    else if (showAppInfo.ItemType == 9)
+                    else if (showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.ActivityStoryList)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -775,7 +775,7 @@ namespace PetDesktopApp.ViewModels.Activity
                             { "resource_update_info", "活动故事列表" }
                         });
                     }
-                    else if(showAppInfo.ItemType == 10)
+                    else if(showAppInfo.ItemType == (int)ResourceUpdateInfoItemType.MembershipPage)
                     {
                         Views.Set.Set.OpenMembershipPage(new Helper.EventBus.CommonStringAndInt()
                         {

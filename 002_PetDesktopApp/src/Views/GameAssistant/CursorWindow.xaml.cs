@@ -88,7 +88,7 @@ namespace PetDesktopApp.Views.GameAssistant
         {
             WindowInteropHelper windowInteropHelper = new WindowInteropHelper(this);
 
-            HwndHostEx.SetWindowLong(windowInteropHelper.Handle, HwndHostEx.GWL_EXSTYLE, HwndHostEx.GetWindowLong(windowInteropHelper.Handle, HwndHostEx.GWL_EXSTYLE) | 0x08000000);
+            HwndHostEx.SetWindowLong(windowInteropHelper.Handle, HwndHostEx.GWL_EXSTYLE, HwndHostEx.GetWindowLong(windowInteropHelper.Handle, HwndHostEx.GWL_EXSTYLE) | HwndHostEx.WS_EX_NOACTIVATE);
             WindowInteropHelper w = new WindowInteropHelper(sender as Window);
             StartTopMostCheck(w.Handle);
         }

@@ -529,12 +529,12 @@ namespace PetDesktopApp.Views.Set
             {
                 // 0 通过storyid打开主线任务 ，1 通过 activity 类型打开主线任务
                 Uri uri = null;
-                if ((stroryInfo != null) && stroryInfo.OpenStoryType == 0)
+                if ((stroryInfo != null) && stroryInfo.OpenStoryType == Global.OpenStoryType.TaskStory)
                 {
                         uri = new Uri($"{Config.ACHIEVEMENT_SERVE}tasklist?story_id={stroryInfo.OpenStoryInfo}");
                         stroryInfo = null;
                 }
-                else if (stroryInfo != null && stroryInfo.OpenStoryType == 1)
+                else if (stroryInfo != null && stroryInfo.OpenStoryType == Global.OpenStoryType.ActivityStory)
                 {
                     uri = new Uri($"{Config.ACHIEVEMENT_SERVE}activitycardlist");
                     stroryInfo = null;
@@ -551,12 +551,12 @@ namespace PetDesktopApp.Views.Set
                 UrlBuild = () =>
                 {
                     Uri uri = null;
-                    if ((StoryInfo != null) && StoryInfo.OpenStoryType == 0)
+                    if ((StoryInfo != null) && StoryInfo.OpenStoryType == Global.OpenStoryType.TaskStory)
                     {
                             uri = new Uri($"{Config.ACHIEVEMENT_SERVE}tasklist?story_id={StoryInfo.OpenStoryInfo}");
                             StoryInfo = null;
                     }
-                    else if (StoryInfo != null && StoryInfo.OpenStoryType == 1)
+                    else if (StoryInfo != null && StoryInfo.OpenStoryType == Global.OpenStoryType.ActivityStory)
                     {
                         uri = new Uri($"{Config.ACHIEVEMENT_SERVE}activitycardlist");
                         StoryInfo = null;
