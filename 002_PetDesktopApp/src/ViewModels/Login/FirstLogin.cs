@@ -122,7 +122,7 @@ namespace PetDesktopApp.ViewModels.Login
             var res = await LoginRequest.GetInvitation();
             if (res.ErrorCode != 0)
             {
-                VolcDataRequestManager.Instance.Post(VolcEvents.REGISTER_CREATE_INVITATION_FAILURE, new JObject { { "create_user", Phone }, { "error_msg", (string)$"ErrorCode:{res.ErrorCode},ErrorMsg:{res.ErrorMessage}" } });
+                VolcDataRequestManager.Instance.Post(VolcEvents.REGISTER_CREATE_INVITATION_FAILURE, new JObject { { "create_user", Phone }, { "error_msg", $"ErrorCode:{res.ErrorCode},ErrorMsg:{res.ErrorMessage}" } });
                 return;
             }
             else

@@ -123,7 +123,7 @@ public partial class TaskNotifications : NotificationWindowBase, INotificationPr
                 this.Width = 368;
                 this.Height = 88;
             }
-            if (sender as TaskNotifications is TaskNotifications Tn)
+            if (sender is TaskNotifications Tn)
             {
                 Tn.UpdateLayout();
                 SystemSounds.Asterisk.Play();

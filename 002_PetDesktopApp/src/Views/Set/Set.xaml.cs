@@ -67,7 +67,7 @@ namespace PetDesktopApp.Views.Set
         {
             ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<OpenEntry>().Unsubscribe(OpenEntry);
             ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<UpdateMainPageOverlayControlEvent>().Unsubscribe(UpdateMainPageOverlayControl);
-            MainWindowViewModel mainWindow = (MainWindowViewModel)ContainerLocator.Container?.Resolve<MainWindowViewModel>();
+            MainWindowViewModel mainWindow = ContainerLocator.Container?.Resolve<MainWindowViewModel>();
             mainWindow?.UpdateNavigateUnReadStatus();
         }
 
