@@ -774,8 +774,7 @@ namespace PetDesktopApp.ViewModels
 
                 var (isConnected, message) = await pipeline.ExecuteAsync(async (CancellationToken token) =>
                 {
-                    var (success, msg) = await CheckVersionRequest.GetApiVersion();
-                    return (success, msg);
+                    return await CheckVersionRequest.GetApiVersion();
                 });
 
                 if (isConnected)
@@ -1785,8 +1784,7 @@ namespace PetDesktopApp.ViewModels
                     break;
             }
 
-            bool subResult = HotkeyManager.Regist(Application.Current.MainWindow, HotkeyModifier, key, Handle);
-            return subResult;
+            return HotkeyManager.Regist(Application.Current.MainWindow, HotkeyModifier, key, Handle);
         }
 
         /// <summary>

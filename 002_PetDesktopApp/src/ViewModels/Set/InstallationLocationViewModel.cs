@@ -202,8 +202,7 @@ namespace PetDesktopApp.ViewModels.Set
                 shell = Activator.CreateInstance(shellType);
                 dynamic shortcut = shell.CreateShortcut(shortcutFilename);
                 LogUtil.LogInfo($"get gamepath ,gameid:{gameid}");
-                var UrlOrLnkDir = shortcut.TargetPath;
-                return UrlOrLnkDir;
+                return shortcut.TargetPath;
 
             }
             catch (Exception ex)

@@ -341,8 +341,7 @@ namespace PetDesktopApp.Views.Set
             {
                 UrlBuild = () =>
                 {
-                    Uri uri = new Uri($"{Config.FQA_SERVE}/?EntryId={this.EntryId}");
-                    return uri;
+                    return new Uri($"{Config.FQA_SERVE}/?EntryId={this.EntryId}");
                 },
                 OnNavigated = (ICommonWebView webview) =>
                 {
