@@ -10,10 +10,10 @@ namespace PetDesktopApp.ViewModels
     public class PopupType
     {
         private Window wd;
-        private string poupwindow;
+        private string popupContentType;
 
         public Window window { get => wd; set => wd = value; }
 
-        public string PopupContentType { get => poupwindow; set => poupwindow = value; }
+        public string PopupContentType { get => popupContentType; set => popupContentType = value; }
     }
 }

@@ -977,13 +977,13 @@ namespace PetDesktopApp.ViewModels.Login
 
             try
             {
-                var latestPicDirPath = string.Empty;
+                var latestPicFilePath = string.Empty;
 
                 //优先读取内存中的值（时间）
                 if (!string.IsNullOrEmpty(Global.LoginLatestSource))
                 {
 
-                    latestPicDirPath = Path.Combine(FileHelper.GetLoginPicDir(), Global.LoginLatestSource, AuthorizeManager.Instance.Lan + ".txt");
+                    latestPicFilePath = Path.Combine(FileHelper.GetLoginPicDir(), Global.LoginLatestSource, AuthorizeManager.Instance.Lan + ".txt");
                 }
                 else
                 {
@@ -993,16 +993,16 @@ namespace PetDesktopApp.ViewModels.Login
                     if (!string.IsNullOrEmpty(ConfigManager.Read(LoginLatestSourceKey)))
                     {
                         Global.LoginLatestSource = ConfigManager.Read(LoginLatestSourceKey);
-                        latestPicDirPath = Path.Combine(FileHelper.GetLoginPicDir(), Global.LoginLatestSource, AuthorizeManager.Instance.Lan + ".txt");
+                        latestPicFilePath = Path.Combine(FileHelper.GetLoginPicDir(), Global.LoginLatestSource, AuthorizeManager.Instance.Lan + ".txt");
 
                     }
 
                 }
 
                 //使用本地上次缓存图片登录
-                if (!string.IsNullOrEmpty(latestPicDirPath) && File.Exists(latestPicDirPath))
+                if (!string.IsNullOrEmpty(latestPicFilePath) && File.Exists(latestPicFilePath))
                 {
-                    LoginPicSource = ConvertBase64ToImageSource(File.ReadAllText(latestPicDirPath));
+                    LoginPicSource = ConvertBase64ToImageSource(File.ReadAllText(latestPicFilePath));
 
                 }
                 else

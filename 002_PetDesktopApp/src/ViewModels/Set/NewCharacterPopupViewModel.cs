@@ -127,7 +127,7 @@ namespace PetDesktopApp.ViewModels.Set
             });
             OnNewCharacterCloseCmd = new DelegateCommand(OnNewCharacterClose);
 
-            var Url = PetService.Http.AuthorizeManager.Instance.Lan;
+            var lan = PetService.Http.AuthorizeManager.Instance.Lan;
             string titleImageString = string.Empty;
             // Only type 1 counts as a character and shows the bare nickname. Any other value is
             // treated as a skin and gets the operate text appended, as in "Name-Text".
@@ -144,7 +144,7 @@ namespace PetDesktopApp.ViewModels.Set
             NewCharacterPicSource = newCharacterResponse.PicUrl;
             // The title image source is built as Title, then the tab constant, then "-", then Lan,
             // then Saw.
-            NewCharacterTitleSource = $"{Constants.Common.Title}{titleImageString}-{Url}{Constants.messages.Saw}";
+            NewCharacterTitleSource = $"{Constants.Common.Title}{titleImageString}-{lan}{Constants.messages.Saw}";
             this.NewcharacterWindow = wnd;
         }
 

@@ -754,8 +754,8 @@ namespace PetDesktopApp.ViewModels.VirtualCharactorStore
         private string GetCharacterIdFromFilePath(string filePath)
         {
             var startIndex = filePath.LastIndexOf(@"\");
-            var ext = filePath.Substring(startIndex + 1);
-            return ext.Substring(0, ext.Length - ".zip".Length);
+            var fileName = filePath.Substring(startIndex + 1);
+            return fileName.Substring(0, fileName.Length - ".zip".Length);
         }
 
         public class DataFromUGC
@@ -836,8 +836,8 @@ namespace PetDesktopApp.ViewModels.VirtualCharactorStore
         /// <returns></returns>
         private string GenereateFileMD5Str(string filePath)
         {
-            using var md5 = File.OpenRead(filePath);
-            var data = MD5.HashData(md5);
+            using var stream = File.OpenRead(filePath);
+            var data = MD5.HashData(stream);
 
             return BitConverter.ToString(data).Replace("-", "").ToLower(); ;
         }

@@ -88,8 +88,8 @@ public partial class UserInfoCollectionPopup : DialogWindow
         if (d is null) return;
         if (d.SelectedDate == null) return;
 
-        DateTime now = d.SelectedDate.Value;
-        if (string.IsNullOrEmpty(now.ToString()))
+        DateTime birthday = d.SelectedDate.Value;
+        if (string.IsNullOrEmpty(birthday.ToString()))
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
@@ -97,7 +97,7 @@ public partial class UserInfoCollectionPopup : DialogWindow
             });
             return;
         }
-        if (!DateTime.TryParse(now.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out now))
+        if (!DateTime.TryParse(birthday.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out birthday))
         {
             Application.Current.Dispatcher.BeginInvoke(() =>
             {
@@ -107,18 +107,18 @@ public partial class UserInfoCollectionPopup : DialogWindow
         }
 
         //重复状态拦截
-        if (now.ToString("yyyy-MM-dd") == this.SelectedDate)
+        if (birthday.ToString("yyyy-MM-dd") == this.SelectedDate)
         {
             return;
         }
 
         //设置文本框的内容
-        datePickerTextBoxTemplate.Text = now.ToString("yyyy-MM-dd");
+        datePickerTextBoxTemplate.Text = birthday.ToString("yyyy-MM-dd");
 
         //更新上一个状态
         this.SelectedDate = Convert.ToDateTime(datePickerTextBoxTemplate.Text).ToString("yyyy-MM-dd");
 
-        SetUserBirthday(now);
+        SetUserBirthday(birthday);
     }
 
     private void SetDatePickerErrorMsg(string msg)

@@ -196,12 +196,12 @@ namespace PetDesktopApp.Views.Set
                     JObject jsonObject = new JObject();
                     jsonObject["cmd"] = "RefreshShopPackage";
                     jsonObject["PackageId"] = Convert.ToInt32(packageId);
-                    string resultbase64 = jsonObject.ToString();
+                    string resultjson = jsonObject.ToString();
                     this.Dispatcher.Invoke(() =>
                     {
                         try
                         {
-                            navigationService.GetWebview().PostWebMessage(resultbase64, true);
+                            navigationService.GetWebview().PostWebMessage(resultjson, true);
                         }
                         catch (Exception ex)
                         {
@@ -481,16 +481,16 @@ namespace PetDesktopApp.Views.Set
             });
             #endregion
             #region Task
-            Action<NotifityTaskInfo> RefreshTaskList = (NotifityTaskInfo usertaskid) =>
+            Action<NotifityTaskInfo> RefreshTaskList = (NotifityTaskInfo taskInfo) =>
             {
                 if (navigationService.GetWebview() != null)
                 {
-                    string resultbase64 = "{\"cmd\":\"RefreshList\",\"task_type\":" + usertaskid.TaskType + ",\"task_id\":" + usertaskid.TaskId + "}";
+                    string resultjson = "{\"cmd\":\"RefreshList\",\"task_type\":" + taskInfo.TaskType + ",\"task_id\":" + taskInfo.TaskId + "}";
                     this.Dispatcher.Invoke(() =>
                     {
                         try
                         {
-                            navigationService.GetWebview().PostWebMessage(resultbase64, true);
+                            navigationService.GetWebview().PostWebMessage(resultjson, true);
                         }
                         catch (Exception ex)
                         {
@@ -822,14 +822,14 @@ namespace PetDesktopApp.Views.Set
                     });
                 }
             };
-            Action<NotifityTaskInfo> RefreshArchivePageForGetTask = (NotifityTaskInfo usertaskid) =>
+            Action<NotifityTaskInfo> RefreshArchivePageForGetTask = (NotifityTaskInfo taskInfo) =>
             {
                 if (navigationService.GetWebview() != null)
                 {
                     JObject jsonObject = new JObject();
                     jsonObject["cmd"] = "RefreshArchive";
                     jsonObject["type"] = "Task";
-                    jsonObject["id"] = usertaskid.TaskId;
+                    jsonObject["id"] = taskInfo.TaskId;
                     this.Dispatcher.Invoke(() =>
                     {
                         try
