@@ -67,7 +67,7 @@ namespace PetDesktopApp.Views.Set
         {
             ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<OpenEntry>().Unsubscribe(OpenEntry);
             ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<UpdateMainPageOverlayControlEvent>().Unsubscribe(UpdateMainPageOverlayControl);
-            MainWindowViewModel mainWindow = (MainWindowViewModel)ContainerLocator.Container?.Resolve<MainWindowViewModel>();
+            MainWindowViewModel mainWindow = ContainerLocator.Container?.Resolve<MainWindowViewModel>();
             mainWindow?.UpdateNavigateUnReadStatus();
         }
 
@@ -196,12 +196,12 @@ namespace PetDesktopApp.Views.Set
                     JObject jsonObject = new JObject();
                     jsonObject["cmd"] = "RefreshShopPackage";
                     jsonObject["PackageId"] = Convert.ToInt32(packageId);
-                    string resultbase64 = jsonObject.ToString();
+                    string resultjson = jsonObject.ToString();
                     this.Dispatcher.Invoke(() =>
                     {
                         try
                         {
-                            navigationService.GetWebview().PostWebMessage(resultbase64, true);
+                            navigationService.GetWebview().PostWebMessage(resultjson, true);
                         }
                         catch (Exception ex)
                         {
@@ -341,8 +341,7 @@ namespace PetDesktopApp.Views.Set
             {
                 UrlBuild = () =>
                 {
-                    Uri uri = new Uri($"{Config.FQA_SERVE}/?EntryId={this.EntryId}");
-                    return uri;
+                    return new Uri($"{Config.FQA_SERVE}/?EntryId={this.EntryId}");
                 },
                 OnNavigated = (ICommonWebView webview) =>
                 {
@@ -482,16 +481,16 @@ namespace PetDesktopApp.Views.Set
             });
             #endregion
             #region Task
-            Action<NotifityTaskInfo> RefreshTaskList = (NotifityTaskInfo usertaskid) =>
+            Action<NotifityTaskInfo> RefreshTaskList = (NotifityTaskInfo taskInfo) =>
             {
                 if (navigationService.GetWebview() != null)
                 {
-                    string resultbase64 = "{\"cmd\":\"RefreshList\",\"task_type\":" + usertaskid.TaskType + ",\"task_id\":" + usertaskid.TaskId + "}";
+                    string resultjson = "{\"cmd\":\"RefreshList\",\"task_type\":" + taskInfo.TaskType + ",\"task_id\":" + taskInfo.TaskId + "}";
                     this.Dispatcher.Invoke(() =>
                     {
                         try
                         {
-                            navigationService.GetWebview().PostWebMessage(resultbase64, true);
+                            navigationService.GetWebview().PostWebMessage(resultjson, true);
                         }
                         catch (Exception ex)
                         {
@@ -529,12 +528,12 @@ namespace PetDesktopApp.Views.Set
             {
                 // 0 通过storyid打开主线任务 ，1 通过 activity 类型打开主线任务
                 Uri uri = null;
-                if ((stroryInfo != null) && stroryInfo.OpenStoryType == 0)
+                if ((stroryInfo != null) && stroryInfo.OpenStoryType == Global.OpenStoryType.TaskStory)
                 {
                         uri = new Uri($"{Config.ACHIEVEMENT_SERVE}tasklist?story_id={stroryInfo.OpenStoryInfo}");
                         stroryInfo = null;
                 }
-                else if (stroryInfo != null && stroryInfo.OpenStoryType == 1)
+                else if (stroryInfo != null && stroryInfo.OpenStoryType == Global.OpenStoryType.ActivityStory)
                 {
                     uri = new Uri($"{Config.ACHIEVEMENT_SERVE}activitycardlist");
                     stroryInfo = null;
@@ -551,12 +550,12 @@ namespace PetDesktopApp.Views.Set
                 UrlBuild = () =>
                 {
                     Uri uri = null;
-                    if ((StoryInfo != null) && StoryInfo.OpenStoryType == 0)
+                    if ((StoryInfo != null) && StoryInfo.OpenStoryType == Global.OpenStoryType.TaskStory)
                     {
                             uri = new Uri($"{Config.ACHIEVEMENT_SERVE}tasklist?story_id={StoryInfo.OpenStoryInfo}");
                             StoryInfo = null;
                     }
-                    else if (StoryInfo != null && StoryInfo.OpenStoryType == 1)
+                    else if (StoryInfo != null && StoryInfo.OpenStoryType == Global.OpenStoryType.ActivityStory)
                     {
                         uri = new Uri($"{Config.ACHIEVEMENT_SERVE}activitycardlist");
                         StoryInfo = null;
@@ -823,14 +822,14 @@ namespace PetDesktopApp.Views.Set
                     });
                 }
             };
-            Action<NotifityTaskInfo> RefreshArchivePageForGetTask = (NotifityTaskInfo usertaskid) =>
+            Action<NotifityTaskInfo> RefreshArchivePageForGetTask = (NotifityTaskInfo taskInfo) =>
             {
                 if (navigationService.GetWebview() != null)
                 {
                     JObject jsonObject = new JObject();
                     jsonObject["cmd"] = "RefreshArchive";
                     jsonObject["type"] = "Task";
-                    jsonObject["id"] = usertaskid.TaskId;
+                    jsonObject["id"] = taskInfo.TaskId;
                     this.Dispatcher.Invoke(() =>
                     {
                         try
