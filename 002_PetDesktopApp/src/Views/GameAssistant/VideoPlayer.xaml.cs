@@ -369,9 +369,7 @@ namespace PetDesktopApp.Views.GameAssistant
 
             var eventAggregator = PetDesktopApp.Domain.Model.Global.Container.Resolve<IEventAggregator>();
             eventAggregator.GetEvent<GameAssistantSwitchChangeEvent>().Unsubscribe(OnGameAssistantSwitchChanged);
-            Prism.Ioc.ContainerLocator.Container.Resolve<IEventAggregator>()
-                .GetEvent<MinGameAssistantHotKeyChangeEvent>()
-                .Unsubscribe(RegistGameAssistantHotKey);
+            eventAggregator.GetEvent<MinGameAssistantHotKeyChangeEvent>().Unsubscribe(RegistGameAssistantHotKey);
             _instance = null;
 
             VolcDataRequestManager.Instance.Post(VolcEvents.GAME_ASSISTANT_CLOSE, new JObject
