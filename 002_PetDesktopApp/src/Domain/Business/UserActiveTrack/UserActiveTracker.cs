@@ -216,7 +216,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
             if (idleTime >= Convert.ToUInt32(TimeSpan.FromMinutes(InteractionActiveIntervalMins).TotalMilliseconds)
                       && _interactionActiveStatus != ActivityStatus.UnActivity)
             {
-                result = await User.ReportUserAction(User.UserActionType.ReportComputerInUse
+                result = await User.ReportUserAction(User.UserActionType.ReportComputerNotInUse
                                                                              , Global.CurrentCharaterId.ToString()
                                                                              , null
                                                                              , (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
@@ -229,7 +229,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
                 {
                     VolcDataRequestManager.Instance.Post(VolcEvents.REPORT_TO_SERVER_SIDE_FAILURE, new JObject()
                     {
-                        ["report_type"] = User.UserActionType.ReportComputerInUse.ToString(),
+                        ["report_type"] = User.UserActionType.ReportComputerNotInUse.ToString(),
                         ["code"] = result.ErrorCode,
                         ["msg"] = result.ErrorMessage
                     });
@@ -240,7 +240,7 @@ namespace PetDesktopApp.Domain.Business.UserActiveTrack
             if (idleTime < Convert.ToUInt32(TimeSpan.FromMinutes(InteractionActiveIntervalMins).TotalMilliseconds)
                       && _interactionActiveStatus != ActivityStatus.Activity)
             {
-                result = await User.ReportUserAction(User.UserActionType.ReportComputerNotInUse
+                result = await User.ReportUserAction(User.UserActionType.ReportComputerInUse
                                                                              , Global.CurrentCharaterId.ToString()
                                                                              , null
                                                                              , (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
