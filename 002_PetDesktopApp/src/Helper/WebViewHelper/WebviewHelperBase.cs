@@ -19,6 +19,8 @@ namespace PetDesktopApp.Helper.WebViewHelper
 
         private EventHandler<CoreWebView2NavigationCompletedEventArgs> _navigationCompleted;
 
+        private readonly List<string> _documentCreatedScriptIds = new();
+
         public static WebviewHelperBase Resolve()
         {
             return new Webview2Helper();
@@ -87,8 +89,20 @@ namespace PetDesktopApp.Helper.WebViewHelper
             if (WebView is IWebView2 wv)
             {
                 await wv.EnsureCoreWebView2Async();
-                await wv.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(script);
+                _documentCreatedScriptIds.Add(await wv.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync(script));
             }
+        }
+
+        /// <summary>
+        /// 移除此前在文档创建时注入的脚本，之后打开的网页不再执行它们
+        /// </summary>
+        public void RemoveScriptsToExecuteOnDocumentCreated()
+        {
+            if (WebView is IWebView2 wv && wv.CoreWebView2 != null)
+            {
+                _documentCreatedScriptIds.ForEach(wv.CoreWebView2.RemoveScriptToExecuteOnDocumentCreated);
+            }
+            _documentCreatedScriptIds.Clear();
         }
 
         /// <summary>

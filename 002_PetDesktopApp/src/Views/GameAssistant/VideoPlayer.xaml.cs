@@ -315,6 +315,7 @@ namespace PetDesktopApp.Views.GameAssistant
                     }
                 }
                 
+                this.webView.RemoveScriptsToExecuteOnDocumentCreated();
                 await this.webView.AddScriptToExecuteOnDocumentCreatedAsync(hookScript);
                 
                 if (!string.IsNullOrEmpty(extra?.InjectJs))

@@ -135,6 +135,11 @@ namespace PetDesktopApp.Views.Set
             await _Webview2Helper.AddScriptToExecuteOnDocumentCreatedAsync(jsScript);
         }
 
+        public void RemoveScriptsToExecuteOnDocumentCreated()
+        {
+            _Webview2Helper.RemoveScriptsToExecuteOnDocumentCreated();
+        }
+
         public async void NavigationCompletedSubscribe(Action<object, EventArgs> action)
         {
             await _Webview2Helper.NavigationCompletedSubscribe(action);
