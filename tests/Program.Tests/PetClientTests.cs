@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Program.Tests;
 
+// FileHelper.DataPath is shared with the upgrade download test in this collection
+[Collection("http")]
 public class PetClientTests : IDisposable
 {
     private readonly string dir = Path.Combine(Path.GetTempPath(), "petclient-" + Guid.NewGuid().ToString("N"));
